@@ -324,3 +324,7 @@ public class AudioManager : MonoBehaviour {
 		PlayAudioClip (BGMType.menu, 1f, 1);
 	}
 }
+
+public enum SFXType { snap, splat, swish, flip, fail, fail2, bell, woo, button, crash, kaching, powerTrendy, powerRush, powerGolden, drumroll, shopStand, shopTruck, shopParlor, shopFactory, shopCity, shopSatellite, shopPlanet }
+
+public enum BGMType { menu, play, rush, start }

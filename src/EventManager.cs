@@ -292,3 +292,8 @@ public class EventData
 		arraytwo = _arraytwo;
 	}
 }
+
+public delegate void ControlsEvent(EventData data);
+public delegate void MenuUIEvent(EventData data);
+public delegate void GameUIEvent(EventData data);
+public delegate void GameEvent(EventData data);

@@ -93,7 +93,7 @@ public class GameController : MonoBehaviour {
 		scoopSprites = GameObject.FindGameObjectWithTag ("DifficultyController").GetComponent<ScoopSprites>();
 		if(Application.loadedLevelName=="Scene_Tutorial"){
 			tutorialController = GameObject.FindGameObjectWithTag ("TutorialController").GetComponent<TutorialController> ();
-			SaveManager.instance.gameSaveData.ChangeSaveData (unlockMasterFlicker: -1, isFirstRun: -1, firstTimeSecondChance:-1);
+			SaveManager.instance.gameSaveData.ChangeSaveData ();
 		}
 		menuController = GameObject.FindGameObjectWithTag ("GameMenu").GetComponent<GameMenu>();
 		mainCam = GameObject.FindGameObjectWithTag ("MainCamera");
@@ -468,7 +468,7 @@ public class GameController : MonoBehaviour {
 
         AudioManager.instance.PlayAudioClip(SFXType.bell);
         float _updatingScoopPrice = difficultyController.GetScoopPrice(currentDay);
-        EventManager.TriggerGameOver(new EventData ((int)moneyEarned, currentDay+1, value1:_updatingScoopPrice));
+        EventManager.TriggerGameOver(new EventData ((int)moneyEarned, currentDay+1, _fvalue:_updatingScoopPrice));
 	}
 
     public void SwipeTowards(Direction _direction)
@@ -865,9 +865,9 @@ public class GameController : MonoBehaviour {
 				break;
 		}
 		if (Application.loadedLevelName != "Scene_Tutorial") {
-			EventManager.TriggerIceCreamServed (new EventData (score, value1: difficultyController.GetScoopPrice(currentDay) * _scoopValue, value2: (int)_direction));
+			EventManager.TriggerIceCreamServed (new EventData (score, _fvalue: difficultyController.GetScoopPrice(currentDay) * _scoopValue, _valuethree: (int)_direction));
 		} else {
-			EventManager.TriggerIceCreamServed (new EventData (score, value1: difficultyController.GetScoopPrice(currentDay) * _scoopValue, value2: (int)_direction));
+			EventManager.TriggerIceCreamServed (new EventData (score, _fvalue: difficultyController.GetScoopPrice(currentDay) * _scoopValue, _valuethree: (int)_direction));
 		}
 	}
 
@@ -1043,7 +1043,7 @@ public class GameController : MonoBehaviour {
                 Queue<int> waveQueue = WaveManager.waveController.wave[i].scoop;
                 Sprite spriteGet = conePool[i].GetComponent<Image>().sprite;
 
-                EventManager.TriggerNewOrderBubble(new EventData(i, queue: waveQueue, con: spriteGet));
+                EventManager.TriggerNewOrderBubble(new EventData(i, _queue: waveQueue, _image: spriteGet));
 			}
 		}
 	}

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
 using DeltaDNA;
-using EasyMobile;
 
 public class GameMenu : GenericMenu
 {
@@ -1075,7 +1074,7 @@ public class GameMenu : GenericMenu
     public void ToggleSound()
     {
         AudioManager.instance.ToggleMuteSFXAudio(!AudioManager.instance.isSFXAudioMuted);
-        SaveManager.instance.gameSaveData.ChangeSaveData(-1, -1, -1, null, muteSFX: AudioManager.instance.isSFXAudioMuted);
+        SaveManager.instance.gameSaveData.ChangeSaveData(-1, -1, -1, null, _soundMute: AudioManager.instance.isSFXAudioMuted);
         AudioManager.instance.PlayAudioClip(SFXType.woo, 1.0f);
         UpdateOptions();
     }
@@ -1083,13 +1082,13 @@ public class GameMenu : GenericMenu
     public void ToggleMusic()
     {
         AudioManager.instance.ToggleMuteBGMAudio(!AudioManager.instance.isBGMAudioMuted);
-        SaveManager.instance.gameSaveData.ChangeSaveData(-1, -1, -1, null, muteSFX: null, muteBGM: AudioManager.instance.isBGMAudioMuted);
+        SaveManager.instance.gameSaveData.ChangeSaveData(-1, -1, -1, null, _soundMute: null, _musicMute: AudioManager.instance.isBGMAudioMuted);
         UpdateOptions();
     }
 
     public void ToggleVibration()
     {
-        SaveManager.instance.gameSaveData.ChangeSaveData(-1, -1, -1, null, muteSFX: null, muteBGM: null, vibrationMute: !SaveManager.instance.gameSaveData.vibrationMute);
+        SaveManager.instance.gameSaveData.ChangeSaveData(-1, -1, -1, null, _soundMute: null, _musicMute: null, _vibrationMute: !SaveManager.instance.gameSaveData.vibrationMute);
         UpdateOptions();
         Vibration.Vibrate(100);
     }
@@ -1400,7 +1399,7 @@ public class GameMenu : GenericMenu
             endOfWeekBestMoneyText.text = SaveManager.instance.gameSaveData.mostInOneRun.ToString("n0");
             endOfWeekMoneyEarnedText.text = _moneyEarned.ToString("n0");
 
-            SaveManager.instance.gameSaveData.ChangeSaveData(-1, -1, -1, null, lastWeek: _finishedWeek);
+            SaveManager.instance.gameSaveData.ChangeSaveData(-1, -1, -1, null, _lastWeek: _finishedWeek);
         }
         else
         {

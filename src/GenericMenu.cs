@@ -241,7 +241,7 @@ public class GenericMenu : MonoBehaviour
     public void NoAdsComplete(bool _restore = false, string _productID = "", string _appleReceipt = "", string _orderID = "")
     {
         HeyzapHandler.instance.DestroyBannerAd();
-        SaveManager.instance.gameSaveData.ChangeSaveData(noAds: true);
+        SaveManager.instance.gameSaveData.ChangeSaveData(_noAds: true);
         Start();
 
         // Restores are not logged, so a transaction event is recorded only for a new purchase. The

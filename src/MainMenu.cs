@@ -171,7 +171,7 @@ public class MainMenu : GenericMenu
         // The save stores the state AudioManager reports after the toggle, not the requested
         // value. The effect sound plays after unmuting, so it is only heard when effects are on.
         AudioManager.instance.ToggleMuteSFXAudio(!AudioManager.instance.isSFXAudioMuted);
-        SaveManager.instance.gameSaveData.ChangeSaveData(sfxMute: AudioManager.instance.isSFXAudioMuted);
+        SaveManager.instance.gameSaveData.ChangeSaveData(_soundMute: AudioManager.instance.isSFXAudioMuted);
         AudioManager.instance.PlayAudioClip(SFXType.woo);
         UpdateOptions();
     }
@@ -180,14 +180,14 @@ public class MainMenu : GenericMenu
     public void ToggleMusic()
     {
         AudioManager.instance.ToggleMuteBGMAudio(!AudioManager.instance.isBGMAudioMuted);
-        SaveManager.instance.gameSaveData.ChangeSaveData(bgmMute: AudioManager.instance.isBGMAudioMuted);
+        SaveManager.instance.gameSaveData.ChangeSaveData(_musicMute: AudioManager.instance.isBGMAudioMuted);
         UpdateOptions();
     }
 
     //UI Event -- Sound & Music functionality buttons in options group
     public void ToggleVibration()
     {
-        SaveManager.instance.gameSaveData.ChangeSaveData(vibrationMute: !SaveManager.instance.gameSaveData.vibrationMute);
+        SaveManager.instance.gameSaveData.ChangeSaveData(_vibrationMute: !SaveManager.instance.gameSaveData.vibrationMute);
         UpdateOptions();
         // The sample vibration fires after the new setting is saved, so the player feels the
         // result when vibration is on.
@@ -264,7 +264,7 @@ public class MainMenu : GenericMenu
 
         // The chosen week is saved before loading so the next scene can read it from the save
         // data.
-        SaveManager.instance.gameSaveData.ChangeSaveData(level: _week);
+        SaveManager.instance.gameSaveData.ChangeSaveData(_lastWeek: _week);
 
         StartCoroutine(AdvanceLevel(_week.ToString()));
     }

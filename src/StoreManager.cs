@@ -169,7 +169,7 @@ public class StoreManager : MonoBehaviour
         if (inventory != null && inventory.HasPurchase(noAdsIAP))
         {
             // Only ever sets the no-ads flag to true; nothing here clears it.
-            SaveManager.instance.gameSaveData.ChangeSaveData(noAdsAppModifier: true);
+            SaveManager.instance.gameSaveData.ChangeSaveData(_noAds: true);
         }
     }
 

@@ -1,0 +1,21 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+/// <summary>
+/// The start: `--data DIR` (else $GAME_DATA, else ~/.icecream-data) holds the save, then one typed move a line.
+/// </summary>
+public static class Program
+{
+	public static void Main(string[] _args)
+	{
+		int i = Array.IndexOf(_args, "--data");
+		string dir = i >= 0 && i + 1 < _args.Length ? _args[i + 1] : Environment.GetEnvironmentVariable("GAME_DATA");
+		if (string.IsNullOrEmpty(dir))
+			dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".icecream-data");
+		Console.WriteLine("Moves: up down left right | swipe up|down|left|right | tap | space | back | click NAME | wait SECONDS | pause | resume | look | quit");
+		Player.Boot(dir);
+		string line;
+		while (!Host.QuitRequested && (line = Console.ReadLine()) != null && Player.Move(line)) { }
+	}
+}
