@@ -87,14 +87,15 @@ public static partial class Scenes
 			order.Scoops = Enumerable.Range(0, 3).Select(k => Img("OrderScoop " + k, order.gameObject)).ToArray();
 			order.Cone = Img("OrderCone", order.gameObject);
 		}
+		menu.orderIndicators[0].alpha = 0;
 		menu.greyoutImage = Greyout(canvas, "GreyOut").GetComponent<Image>();
 		Pause(menu, canvas);
 		EndOfWeek(menu, canvas, prefabs);
 		GameOver(menu, canvas);
 		SecondChance(menu, canvas);
-		// Last of the canvas's children: each rush hour start and end moves it two siblings back.
-		menu.rushHourIndicator = Img("RushHourIndicator", canvas, "rush hour").gameObject;
-		Txt("RushMultiplier", menu.rushHourIndicator, "x2");
+		// Late among the canvas's children: each rush hour start and end moves it two siblings back.
+		menu.rushHourIndicator = Go("RushHourIndicator", canvas);
+		Txt("RushMultiplier", menu.rushHourIndicator);
 
 		if (_tutorial)
 			Tutorial(menu, gc, canvas);
@@ -144,7 +145,7 @@ public static partial class Scenes
 		GameObject calendar = Go("Calendar", hud);
 		_menu.unrippedPage = Img("UnrippedPage", calendar, "calendar page").gameObject;
 		_menu.currentDayText = Txt("CurrentDay", calendar);
-		_menu.calendarCrown = Img("CalendarCrown", calendar, "crown").gameObject;
+		_menu.calendarCrown = Img("CalendarCrown", calendar, "crown", false).gameObject;
 		_menu.rippedPage = Img("RippedPage", calendar, "calendar page", false).gameObject;
 		_menu.rippedDayText = Txt("RippedDay", _menu.rippedPage);
 		_menu.rippedCalendarCrown = Img("RippedCrown", _menu.rippedPage, "crown", false).gameObject;
@@ -157,7 +158,7 @@ public static partial class Scenes
 		_menu.timerGreen = new Color(.3f, .85f, .3f);
 		_menu.timerYellow = new Color(1f, .85f, .2f);
 		_menu.timerRed = new Color(.9f, .2f, .2f);
-		_menu.timerSkull = Img("TimerSkull", hud, "skull").gameObject;
+		_menu.timerSkull = Img("TimerSkull", hud, "skull", false).gameObject;
 
 		_menu.statusText = Txt("Status", hud);
 		_menu.scoopStreakStatusText = Txt("StreakStatus", hud);
@@ -221,7 +222,8 @@ public static partial class Scenes
 		_menu.gameOverSign.transform.localPosition = new Vector3(0, 1800, 0);
 		_menu.gameOverMoneyEarnedText = Txt("MoneyEarned", over);
 		_menu.gameOverBestMoneyText = Txt("BestMoney", over);
-		_menu.highScoreMask = Img("HighScoreMask", over, "new best banner").GetComponent<RectTransform>();
+		_menu.highScoreMask = Go("HighScoreMask", over).GetComponent<RectTransform>();
+		_menu.highScoreMask.sizeDelta = new Vector2(1700, 0);
 		_menu.actionLines = Img("ActionLines", over, "action lines", false).gameObject;
 		_menu.highScoreParticles = Add<ParticleSystem>("HighScoreParticles", over);
 		_menu.gameOverMascotGroup = Img("Mascot", over, "mascot").gameObject;

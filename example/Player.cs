@@ -20,9 +20,9 @@ public static class Player
 	static string scene;
 
 	/// <summary>
-	/// A fresh run on _dataDir: every scene registered, the first loaded and half a second played.
+	/// A fresh run on _dataDir: every scene registered, the first (or _scene) loaded and half a second played.
 	/// </summary>
-	public static void Boot(string _dataDir)
+	public static void Boot(string _dataDir, int _scene = 0)
 	{
 		Host.Reset();
 		Directory.CreateDirectory(_dataDir);
@@ -31,7 +31,7 @@ public static class Player
 		Scenes.Register();
 		seen.Clear();
 		scene = null;
-		Host.LoadScene(0);
+		Host.LoadScene(_scene);
 		Host.Run(0.5f);
 		Show();
 	}
@@ -144,24 +144,32 @@ public static class Player
 	}
 
 	/// <summary>
-	/// Every active, enabled Text with text and Image with a sprite, by object name, unless faded out
-	/// (its alpha, or a CanvasGroup's above it, is 0).
+	/// Every active, enabled Text with text and Image with a sprite, named with its parent's name, unless
+	/// faded out (its colour or renderer alpha, or a CanvasGroup's above it, is 0) or slid off the screen
+	/// (the scripts park panels at ±1300 and more from the centre).
 	/// </summary>
 	static Dictionary<Component, string> Visible()
 	{
 		Dictionary<Component, string> now = new Dictionary<Component, string>();
 		foreach (Text t in UnityEngine.Object.FindObjectsOfType<Text>())
 			if (Shown(t) && !string.IsNullOrEmpty(t.text))
-				now[t] = "\"" + t.text.Replace("\n", " ") + "\"";
+				now[t] = Label(t) + "\"" + t.text.Replace("\n", " ") + "\"";
 		foreach (Image i in UnityEngine.Object.FindObjectsOfType<Image>())
 			if (Shown(i) && i.sprite != null)
-				now[i] = "[" + i.sprite.name + "]";
+				now[i] = Label(i) + "[" + i.sprite.name + "]";
 		return now;
+	}
+
+	static string Label(Component _c)
+	{
+		return "  " + (_c.transform.parent != null ? _c.transform.parent.name + "/" : "") + _c.name + ": ";
 	}
 
 	static bool Shown(Graphic _graphic)
 	{
-		if (!_graphic.enabled || _graphic.canvasRenderer.GetAlpha() <= 0)
+		Vector3 p = _graphic.transform.position;
+		if (!_graphic.enabled || _graphic.color.a <= 0 || _graphic.canvasRenderer.GetAlpha() <= 0
+			|| Mathf.Abs(p.x) > Host.ScreenWidth / 2f || Mathf.Abs(p.y) > Host.ScreenHeight / 2f)
 			return false;
 		for (Transform t = _graphic.transform; t != null; t = t.parent)
 			if (t.GetComponent<CanvasGroup>() != null && t.GetComponent<CanvasGroup>().alpha <= 0)
@@ -173,12 +181,13 @@ public static class Player
 	{
 		seen = Visible();
 		Console.WriteLine("  -- screen of " + Application.loadedLevelName + " --");
-		foreach (KeyValuePair<Component, string> p in seen)
-			Console.WriteLine("  " + p.Key.name + ": " + p.Value);
+		foreach (string line in seen.Values)
+			Console.WriteLine(line);
 	}
 
 	/// <summary>
-	/// The scene's name when it changed, then each Text or Image new or changed since the last print.
+	/// The scene's name when it changed, then each Text or Image new or changed (or moved to another
+	/// parent, as a scoop to a cone) since the last print.
 	/// </summary>
 	static void Show()
 	{
@@ -190,7 +199,7 @@ public static class Player
 		Dictionary<Component, string> now = Visible();
 		foreach (KeyValuePair<Component, string> p in now)
 			if (!seen.TryGetValue(p.Key, out string old) || old != p.Value)
-				Console.WriteLine("  " + p.Key.name + ": " + p.Value);
+				Console.WriteLine(p.Value);
 		seen = now;
 	}
 }

@@ -226,6 +226,7 @@ public static partial class Scenes
 		{
 			int week = i;
 			LevelUIGroup l = levels[i] = Add<LevelUIGroup>("Level " + i, scroll.content.gameObject);
+			l.transform.localPosition = new Vector3(1080 * i, 0, 0);
 			l.levelImage = Img("LevelShop " + i, l.gameObject, "shop " + i);
 			l.purchaseGroup = Add<CanvasGroup>("Purchase", l.gameObject);
 			l.unlockButton = Btn("UnlockButton", l.purchaseGroup.gameObject, null);

@@ -35,7 +35,7 @@ public class EndOfWeekMenu : MonoBehaviour {
         }
         else
         {
-            if (_targetWeek * 5 > calendarCells.Count)
+            if ((_targetWeek + 1) * 5 > calendarCells.Count)
             {
                 while (calendarCells.Count < (_targetWeek + 1) * 5)
                 {

@@ -160,7 +160,7 @@ public class MainMenu : GenericMenu
                 BackButton();
                 break;
             case MainMenuState.Credits:
-                HidePopUp(MainMenuState.Options);
+                HidePopUp(MainMenuState.Credits);
                 break;
         }
     }

@@ -1,5 +1,6 @@
 // Stand-in for the Heyzap ad network SDK. Interstitials are ready once started; video and rewarded ads once fetched for a tag.
-// Showing an ad plays it through at once: "show", then (rewarded) "incentivized_result_complete", then "hide".
+// Showing an ad raises "show" at once; it plays for a second of real time, then raises (rewarded)
+// "incentivized_result_complete" and "hide".
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -72,12 +73,30 @@ namespace Heyzap
 			Debug.Log("[Heyzap] showing " + name + " ad (" + tag + ")");
 			HeyzapAds.networkListener?.Invoke(HeyzapAds.NetworkName, HeyzapAds.NetworkCallback.SHOW);
 			listener?.Invoke("show", tag);
-			if (rewarded) listener?.Invoke("incentivized_result_complete", tag);
-			Debug.Log("[Heyzap] hiding " + name + " ad (" + tag + ")");
-			listener?.Invoke("hide", tag);
+			var screen = new GameObject("Heyzap " + name + " ad");
+			UnityEngine.Object.DontDestroyOnLoad(screen);
+			screen.AddComponent<AdScreen>().done = () =>
+			{
+				if (rewarded) listener?.Invoke("incentivized_result_complete", tag);
+				Debug.Log("[Heyzap] hiding " + name + " ad (" + tag + ")");
+				listener?.Invoke("hide", tag);
+			};
 		}
 
 		internal void Reset() { fetched.Clear(); spent.Clear(); listener = null; }
+	}
+
+	// The ad on screen: it ends after a second of real time, whatever the game's time scale.
+	class AdScreen : MonoBehaviour
+	{
+		internal Action done;
+		readonly float end = Time.realtimeSinceStartup + 1;
+		void Update()
+		{
+			if (Time.realtimeSinceStartup < end) return;
+			Destroy(gameObject);
+			done();
+		}
 	}
 
 	public static class HZInterstitialAd

@@ -39,7 +39,7 @@ namespace UnityEngine
 		public static Object Instantiate(Object original) => Loop.Copy(original);
 		public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
 		public static T[] FindObjectsOfType<T>() where T : Object =>
-			Loop.objects.Where(g => g.activeInHierarchy && !g.pendingDestroy).SelectMany(g => g.components).OfType<T>().ToArray();
+			Loop.objects.Where(g => g.activeInHierarchy && !g.pendingDestroy && !g.isPrefab).SelectMany(g => g.components).OfType<T>().ToArray();
 	}
 
 	public enum HideFlags { None = 0, HideAndDontSave = 61 }

@@ -15,7 +15,7 @@ public class iTween : MonoBehaviour
 	string kind;
 	Hashtable args;
 	float time = 1f, delay, elapsed;
-	bool local, unscaled, started, preset, done, isColor;
+	bool local, unscaled, begun, preset, done, isColor;
 	EaseType ease = EaseType.linear;
 	Vector3 from, to, amount;
 	Color fromColor, toColor;
@@ -83,7 +83,7 @@ public class iTween : MonoBehaviour
 		if (done) return;
 		elapsed += unscaled ? Time.unscaledDeltaTime : Time.deltaTime;
 		if (elapsed < delay) return;
-		if (!started) Begin();
+		if (!begun) Begin();
 		float p = time > 0f ? Math.Min(1f, (elapsed - delay) / time) : 1f;
 		Apply(p);
 		if (p >= 1f)
@@ -97,7 +97,7 @@ public class iTween : MonoBehaviour
 	// Takes the start values when the delay is over; a newer tween of a kind replaces the older.
 	void Begin()
 	{
-		started = true;
+		begun = true;
 		running.RemoveAll(t => t == null || t.done);
 		foreach (iTween t in running)
 			if (t.gameObject == gameObject && t.kind == kind)
