@@ -4,7 +4,8 @@ using System.IO;
 using UnityEngine;
 
 /// <summary>
-/// Each test starts the engine afresh, with its own save folder, and keeps what the log said.
+/// Each test starts the engine and the outside services afresh, with its own save folder, and keeps what
+/// the log said.
 /// </summary>
 public abstract class GameTest : IDisposable
 {
@@ -15,7 +16,22 @@ public abstract class GameTest : IDisposable
 	{
 		Host.Reset();
 		Host.PersistentDataPath = dataPath;
-		Application.logMessageReceived += (message, stack, type) => log.Add(type == LogType.Log ? message : type + ": " + message);
+		OnePF.OpenIAB.Reset();
+		DeltaDNA.DDNA.Reset();
+		AppsFlyer.Reset();
+		Heyzap.HeyzapAds.Reset();
+		GooglePlayGames.PlayGamesPlatform.Reset();
+		Listen();
+	}
+
+	void Listen() => Application.logMessageReceived += (message, stack, type) => log.Add(type == LogType.Log ? message : type + ": " + message);
+
+	/// <summary>The start's run: every scene registered, _scene loaded and half a second played.</summary>
+	protected void Boot(int _scene = 0, int _seed = 1)
+	{
+		UnityEngine.Random.InitState(_seed);
+		Player.Boot(dataPath, _scene);
+		Listen();
 	}
 
 	public void Dispose()
