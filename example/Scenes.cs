@@ -282,6 +282,8 @@ public static partial class Scenes
 		GameObject events = Go("EventSystem");
 		events.AddComponent<EventSystem>();
 		events.AddComponent<DragThreshold>().canvas_Background = canvas.GetComponent<Canvas>();
+		// The canvas scales with the phone's density, as Android's 160 dpi baseline gives.
+		canvas.GetComponent<Canvas>().scaleFactor = Screen.dpi / 160f;
 	}
 	#endregion
 }

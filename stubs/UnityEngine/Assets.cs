@@ -51,7 +51,7 @@ namespace UnityEngine
 		public bool isPlaying => playing && clip != null && (loop || Time.realtimeSinceStartup - startedAt < clip.length);
 		public void Play() { playing = true; startedAt = Time.realtimeSinceStartup; }
 		public void Stop() { playing = false; }
-		public void PlayOneShot(AudioClip oneShot, float volumeScale = 1) { }
+		public void PlayOneShot(AudioClip oneShot, float volumeScale = 1) { if (!mute) Debug.Log("sound " + oneShot?.name); }
 	}
 
 	public class ParticleSystem : Component

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's UI: canvases, graphics with their fades, buttons and events, scroll views
-// and the event system's drag and scroll hooks. It keeps the components' state and draws nothing.
+// and the event system, which turns a finger into drags, and its scroll hooks. It keeps the components' state and draws nothing.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -131,9 +131,14 @@ namespace UnityEngine.UI
 		public Color effectColor { get; set; } = new Color(0, 0, 0, 0.5f);
 	}
 
-	/// <summary>A scroll view; the horizontal position moves the content one viewport width per child.</summary>
-	public class ScrollRect : MonoBehaviour
+	/// <summary>A scroll view; the horizontal position moves the content one viewport width per child, and a
+	/// horizontal drag moves the content with the finger while enabled.</summary>
+	public class ScrollRect : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
 	{
+		Vector3 dragStart;
+		public void OnBeginDrag(PointerEventData e) => dragStart = content.localPosition;
+		public void OnDrag(PointerEventData e) { if (horizontal) content.localPosition = dragStart + new Vector3(e.position.x - e.pressPosition.x, 0, 0); }
+		public void OnEndDrag(PointerEventData e) { }
 		public RectTransform content { get; set; }
 		public RectTransform viewport { get; set; }
 		public bool horizontal { get; set; } = true;
@@ -158,6 +163,29 @@ namespace UnityEngine.EventSystems
 	{
 		public int pixelDragThreshold { get; set; } = 10;
 		public static EventSystem current => FindObjectOfType<EventSystem>();
+		PointerEventData drag;
+		bool dragging;
+
+		/// <summary>The last finger down drags every live drag handler once it has moved past the threshold.</summary>
+		void Update()
+		{
+			if (Input.touchCount == 0) return;
+			Touch t = Input.GetTouch(Input.touchCount - 1);
+			if (t.phase == TouchPhase.Began) { drag = new PointerEventData(this) { position = t.position, pressPosition = t.position }; dragging = false; }
+			if (drag == null) return;
+			drag.delta = t.position - drag.position;
+			drag.position = t.position;
+			var live = FindObjectsOfType<MonoBehaviour>().Where(b => b.enabled).ToList();
+			if (!dragging && (t.position - drag.pressPosition).magnitude >= pixelDragThreshold)
+			{
+				dragging = true;
+				foreach (var h in live.OfType<IBeginDragHandler>()) h.OnBeginDrag(drag);
+			}
+			if (dragging) foreach (var h in live.OfType<IDragHandler>()) h.OnDrag(drag);
+			if (t.phase != TouchPhase.Ended) return;
+			if (dragging) foreach (var h in live.OfType<IEndDragHandler>()) h.OnEndDrag(drag);
+			drag = null;
+		}
 	}
 
 	public class BaseEventData
