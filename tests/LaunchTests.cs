@@ -106,6 +106,9 @@ public class LaunchTests : JobTest
 		Player.Move("wait 3");
 		Assert.Equal(Only(3, 9), Active(tutorial.tutorialPanels));
 		Assert.True(game.tutorialFinger.activeInHierarchy);
+		GameObject top = game.currentScoop.Peek();
+		Player.Move("wait 2");
+		Assert.NotSame(top, game.currentScoop.Peek());
 		Player.Move("up");
 		Assert.Equal(3, game.currentScoop.Count);
 		Player.Move("tap");
