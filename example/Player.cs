@@ -21,13 +21,15 @@ public static class Player
 
 	/// <summary>
 	/// A fresh run on _dataDir: every scene registered, the first (or _scene) loaded and half a second played.
+	/// _log (a test's) hears the log from the start.
 	/// </summary>
-	public static void Boot(string _dataDir, int _scene = 0)
+	public static void Boot(string _dataDir, int _scene = 0, Application.LogCallback _log = null)
 	{
 		Host.Reset();
 		Directory.CreateDirectory(_dataDir);
 		Host.PersistentDataPath = _dataDir;
 		Application.logMessageReceived += (_msg, _stack, _type) => Console.WriteLine(_type == LogType.Log ? "  log: " + _msg : "  " + _type + ": " + _msg);
+		Application.logMessageReceived += _log;
 		Scenes.Register();
 		seen.Clear();
 		scene = null;

@@ -24,14 +24,14 @@ public abstract class GameTest : IDisposable
 		Listen();
 	}
 
-	void Listen() => Application.logMessageReceived += (message, stack, type) => log.Add(type == LogType.Log ? message : type + ": " + message);
+	void Listen() => Application.logMessageReceived += Heard;
+	void Heard(string message, string stack, LogType type) => log.Add(type == LogType.Log ? message : type + ": " + message);
 
 	/// <summary>The start's run: every scene registered, _scene loaded and half a second played.</summary>
 	protected void Boot(int _scene = 0, int _seed = 1)
 	{
 		UnityEngine.Random.InitState(_seed);
-		Player.Boot(dataPath, _scene);
-		Listen();
+		Player.Boot(dataPath, _scene, Heard);
 	}
 
 	public void Dispose()
