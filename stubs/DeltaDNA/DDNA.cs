@@ -23,7 +23,7 @@ namespace DeltaDNA
 
 		public void StartSDK(string envKey, string collectURL, string engageURL, string userID)
 		{
-			Debug.Log("[DeltaDNA] started with client version " + ClientVersion);
+			Debug.Log("[DeltaDNA] started with key " + envKey + ", client version " + ClientVersion);
 		}
 
 		public void RecordEvent(string eventName, EventBuilder eventParams)

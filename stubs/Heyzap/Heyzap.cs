@@ -34,6 +34,7 @@ namespace Heyzap
 			HZVideoAd.ads.Reset();
 			HZIncentivizedAd.ads.Reset();
 			HZBannerAd.listener = null;
+			HZBannerAd.loaded = false;
 		}
 	}
 
@@ -131,10 +132,12 @@ namespace Heyzap
 	{
 		public delegate void AdDisplayListener(string state, string tag);
 		internal static AdDisplayListener listener;
+		internal static bool loaded;
+		// The banner loads once, on its first show; later shows reuse it.
 		public static void ShowWithOptions(HZBannerShowOptions options)
 		{
 			Debug.Log("[Heyzap] showing banner at " + options.Position);
-			listener?.Invoke("loaded", options.Tag);
+			if (!loaded) { loaded = true; listener?.Invoke("loaded", options.Tag); }
 		}
 		public static void Hide() => Debug.Log("[Heyzap] hiding banner");
 		public static void Destroy() => Debug.Log("[Heyzap] destroying banner");
