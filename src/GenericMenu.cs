@@ -221,7 +221,7 @@ public class GenericMenu : MonoBehaviour
         DeltaDNA.EventBuilder eventBuilder = new DeltaDNA.EventBuilder();
         DeltaDNA.EventBuilder eventParams = eventBuilder.AddParam("transactionType", "PURCHASE")
             .AddParam("transactionName", "NoAds")
-            .AddParam("thumbUserDaysInGame", AnalyticsManager.instance.thumbUserDaysInGame)
+            .AddParam("thumbUserDaysInGame", PlayerPrefs.GetInt("DaysSinceStart"))
             .AddParam("thumbAdvID", AnalyticsManager.instance.thumbAdvID)
             .AddParam("thumbIAPid", "gelato_noads");
         DeltaDNA.DDNA.Instance.RecordEvent("thumbPurchaseAttempt", eventParams);

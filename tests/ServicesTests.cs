@@ -15,7 +15,7 @@ public class ServicesTests : GameTest
 	/// <summary>Boot, keeping what the log said during the first half second too (the start prints it).</summary>
 	void Launch(int _scene = 0)
 	{
-		System.IO.TextWriter console = System.Console.Out;
+		TextWriter console = System.Console.Out;
 		StringWriter printed = new StringWriter();
 		System.Console.SetOut(printed);
 		try { Boot(_scene); }
@@ -39,11 +39,12 @@ public class ServicesTests : GameTest
 		Assert.Contains("[Heyzap] showing interstitial ad (gf_launch)", log);
 		Assert.Contains("\"adNetwork\":\"stand-in network\"", Last("event interstitialAdShown"));
 		Assert.True(AudioManager.instance.isBGMAudioMuted);
+		Heyzap.HZInterstitialAd.Click("gf_launch");
+		Assert.Contains("\"adNetwork\":\"stand-in network\"", Last("event interstitialAdClicked"));
 		Assert.Equal("[Heyzap] showing banner at bottom", Last("banner"));
 		Assert.True(Heyzap.HZIncentivizedAd.IsAvailable("gf_end_of_game"));
 		Player.Move("wait 5");
 		Assert.False(AudioManager.instance.isBGMAudioMuted);
-		Assert.Equal(1, Count("[Heyzap] started"));
 		Assert.Equal(new Vector2(0, -144), Room().sizeDelta);
 		Assert.Equal(new Vector2(0, 72), Room().anchoredPosition);
 		Player.Move("swipe left");
@@ -53,9 +54,44 @@ public class ServicesTests : GameTest
 		Assert.Equal("[Heyzap] showing banner at bottom", Last("banner"));
 		Player.Move("click ResumeButton");
 		Assert.Equal("[Heyzap] hiding banner", Last("banner"));
+		foreach (string move in new[] { "click PauseButton", "click MenuButton", "wait 1", "click OptionsButton", "click HeyZapMediationTestButton" })
+			Player.Move(move);
+		Assert.Equal("[Heyzap] showing banner at bottom", Last("banner"));
+		Assert.Equal(new Vector2(0, -144), Room().sizeDelta);
+		Assert.Contains("[Heyzap] mediation test suite opens", log);
 		Assert.Equal(1, Count("[Heyzap] started"));
 	}
 
+	[Fact]
+	public void BannerRoomFollowsScreenHeightAndForceNoAdsGivesItBack()
+	{
+		Host.ScreenHeight = 300;
+		try
+		{
+			Launch(2);
+			Assert.Equal((new Vector2(0, -56), new Vector2(0, 28)), (Room().sizeDelta, Room().anchoredPosition));
+			Host.ScreenHeight = 720;
+			GameObject.Find("Canvas").GetComponent<GenericMenu>().ScaleWithBanner();
+			Assert.Equal((new Vector2(0, -80), new Vector2(0, 40)), (Room().sizeDelta, Room().anchoredPosition));
+		}
+		finally { Host.ScreenHeight = 1920; }
+		SaveManager.instance.forceNoAds = true;
+		GameObject.Find("Canvas").GetComponent<GenericMenu>().ScaleWithBanner();
+		Assert.Equal((Vector2.zero, Vector2.zero), (Room().sizeDelta, Room().anchoredPosition));
+		Assert.Null(GameObject.Find("NoAdsButton"));
+	}
+
+	[Fact]
+	public void AnInterstitialLeavesMusicThePlayerMutedMuted()
+	{
+		Launch();
+		Save.ChangeSaveData(_musicMute: true);
+		Relaunch();
+		Assert.Contains("[Heyzap] showing interstitial ad (gf_launch)", log);
+		Player.Move("wait 1.5");
+		Assert.Contains("[Heyzap] hiding interstitial ad (gf_launch)", log);
+		Assert.True(AudioManager.instance.isBGMAudioMuted);
+	}
 
 	[Fact]
 	public void NoAdsPurchase()
@@ -63,7 +99,7 @@ public class ServicesTests : GameTest
 		Launch(4);
 		Player.Move("click OptionsButton");
 		Player.Move("click NoAdsButton");
-		Assert.Contains("\"thumbIAPid\":\"gelato_noads\"", Last("event thumbPurchaseAttempt"));
+		Assert.Contains("\"thumbUserDaysInGame\":1,", Last("event thumbPurchaseAttempt"));
 		Assert.Contains("[OpenIAB] purchase gelato_noads failed: not paid", log);
 		Assert.False(Save.noAds);
 		Assert.NotNull(GameObject.Find("NoAdsButton"));
@@ -151,6 +187,17 @@ public class ServicesTests : GameTest
 	}
 
 	[Fact]
+	public void AnalyticsStartsWithTheDevKeyWhenIsDevIsSet()
+	{
+		GameObject go = new GameObject("Analytics");
+		go.SetActive(false);
+		go.AddComponent<AnalyticsManager>().isDev = true;
+		go.SetActive(true);
+		Host.Frame();
+		Assert.Contains("YOUR_DEV_ENVIRONMENT_KEY", Last("[DeltaDNA] started"));
+	}
+
+	[Fact]
 	public void Attribution()
 	{
 		AppsFlyer.RecordAdClick("adnet", "spring");
@@ -179,6 +226,7 @@ public class ServicesTests : GameTest
 		Save.mostInOneRun = 75;
 		GameObject.Find("ShareButton").GetComponent<Button>().onClick.Invoke();
 		Assert.Null(GameObject.Find("PauseMenu"));
+		Assert.Null(GameObject.Find("GreyOut"));
 		Assert.Equal(Vector2.zero, Room().sizeDelta);
 		Player.Move("wait 0.1");
 		Assert.NotNull(GameObject.Find("PauseMenu"));
@@ -201,5 +249,24 @@ public class ServicesTests : GameTest
 		Player.Move("click RateButton");
 		Assert.Contains("OpenURL market://details?id=com.ixrizo.gelato", log);
 		Assert.NotNull(Last("event rateUs "));
+	}
+
+	[Fact]
+	public void APlayedGameReportsItsUnlocksEventsAndRewardedAd()
+	{
+		Launch();
+		Save.gamesPlayed = 24;
+		foreach (string move in new[] { "wait 5", "swipe left", "wait 1", "click PauseButton", "click MenuButton", "wait 1", "click NewLevelButton", "wait 2", "right", "wait 1", "up", "wait 2" })
+			Player.Move(move);
+		Assert.Contains("[PlayGames] progress 100 on ACHIEVEMENT_ID_25_SCOOPINGS", log);
+		Assert.Contains("\"dayReached\":0", Last("event gameResult "));
+		Assert.Equal(2, Count("event gamePlay "));
+		Player.Move("click WatchAdButton");
+		Assert.Contains("[Heyzap] showing rewarded ad (gf_end_of_game)", log);
+		Assert.True(AudioManager.instance.isBGMAudioMuted);
+		Player.Move("wait 1");
+		Assert.False(AudioManager.instance.isBGMAudioMuted);
+		Assert.Contains("\"virtualCurrencyName\":\"coins\"", Last("event videoRewardAwarded "));
+		Assert.Equal("Thanks for watching", GameObject.Find("MascotBubbleText").GetComponent<Text>().text);
 	}
 }

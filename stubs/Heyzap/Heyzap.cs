@@ -108,6 +108,12 @@ namespace Heyzap
 		public static void Fetch(string tag) => ads.Fetch(tag);
 		public static void ShowWithOptions(HZShowOptions options) => ads.Show(options.Tag, false);
 		public static void SetDisplayListener(AdDisplayListener listener) => ads.listener = listener == null ? null : (s, t) => listener(s, t);
+		// Test hook: the player taps the interstitial on screen.
+		public static void Click(string tag)
+		{
+			Debug.Log("[Heyzap] interstitial ad clicked (" + tag + ")");
+			ads.listener?.Invoke("click", tag);
+		}
 	}
 
 	public static class HZVideoAd
