@@ -19,7 +19,9 @@ public class AnalyticsManager : MonoBehaviour
 
    	void Awake()
     {
-        // Static handle; the last AnalyticsManager to wake replaces any earlier one.
+        // Static handle; the first AnalyticsManager keeps it, so a copy on a duplicate manager
+        // object (destroyed before its Start) does not replace it.
+        if (instance) return;
         instance = gameObject.GetComponent<AnalyticsManager>();
 		thumbAdvID = SystemInfo.deviceUniqueIdentifier;
     }

@@ -207,12 +207,18 @@ public class ServicesTests : GameTest
 			Assert.Contains(field, sent);
 		Assert.Equal("adnet", PlayerPrefs.GetString("AppsFlyerMediaSource"));
 		Assert.Equal(1, PlayerPrefs.GetInt("FirstUse"));
+		void RateCarriesTheInstallsSource()
+		{
+			Player.Move("wait 5");
+			Player.Move("click RateButton");
+			Assert.Contains("{\"afAttrMediaSource\":\"adnet\",\"afAttrCampaign\":\"spring\"}", Last("event rateUs"));
+		}
+		RateCarriesTheInstallsSource();
 
 		AppsFlyer.RecordAdClick("other", "autumn");
-		Relaunch(2);
+		Relaunch();
 		Assert.Null(Last("[AppsFlyer]"));
-		Player.Move("click RateButton");
-		Assert.Contains("{\"afAttrMediaSource\":\"adnet\",\"afAttrCampaign\":\"spring\"}", Last("event rateUs"));
+		RateCarriesTheInstallsSource();
 	}
 
 	[Fact]
