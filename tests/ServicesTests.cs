@@ -12,30 +12,19 @@ public class ServicesTests : GameTest
 	static RectTransform Room() => GameObject.Find("Canvas").GetComponent<RectTransform>();
 	static SaveData Save => SaveManager.instance.gameSaveData;
 
-	/// <summary>Boot, keeping what the log said during the first half second too (the start prints it).</summary>
-	void Launch(int _scene = 0)
-	{
-		TextWriter console = System.Console.Out;
-		StringWriter printed = new StringWriter();
-		System.Console.SetOut(printed);
-		try { Boot(_scene); }
-		finally { System.Console.SetOut(console); }
-		log.InsertRange(0, printed.ToString().Split('\n').Where(l => l.StartsWith("  log: ")).Select(l => l.Substring(7)));
-	}
-
 	/// <summary>A second launch on the same phone: the services forget this run, the save and PlayerPrefs stay.</summary>
 	void Relaunch(int _scene = 0)
 	{
 		Heyzap.HeyzapAds.Reset();
 		GooglePlayGames.PlayGamesPlatform.Reset();
 		log.Clear();
-		Launch(_scene);
+		Boot(_scene);
 	}
 
 	[Fact]
 	public void Ads()
 	{
-		Launch();
+		Boot();
 		Assert.Contains("[Heyzap] showing interstitial ad (gf_launch)", log);
 		Assert.Contains("\"adNetwork\":\"stand-in network\"", Last("event interstitialAdShown"));
 		Assert.True(AudioManager.instance.isBGMAudioMuted);
@@ -68,7 +57,7 @@ public class ServicesTests : GameTest
 		Host.ScreenHeight = 300;
 		try
 		{
-			Launch(2);
+			Boot(2);
 			Assert.Equal((new Vector2(0, -56), new Vector2(0, 28)), (Room().sizeDelta, Room().anchoredPosition));
 			Host.ScreenHeight = 720;
 			GameObject.Find("Canvas").GetComponent<GenericMenu>().ScaleWithBanner();
@@ -84,7 +73,7 @@ public class ServicesTests : GameTest
 	[Fact]
 	public void AnInterstitialLeavesMusicThePlayerMutedMuted()
 	{
-		Launch();
+		Boot();
 		Save.ChangeSaveData(_musicMute: true);
 		Relaunch();
 		Assert.Contains("[Heyzap] showing interstitial ad (gf_launch)", log);
@@ -96,7 +85,7 @@ public class ServicesTests : GameTest
 	[Fact]
 	public void NoAdsPurchase()
 	{
-		Launch(4);
+		Boot(4);
 		Player.Move("click OptionsButton");
 		Player.Move("click NoAdsButton");
 		Assert.Contains("\"thumbUserDaysInGame\":1,", Last("event thumbPurchaseAttempt"));
@@ -123,7 +112,7 @@ public class ServicesTests : GameTest
 	[Fact]
 	public void RestoreSetsNoAdsOnlyFromTheStoresInventory()
 	{
-		Launch(2);
+		Boot(2);
 		Player.Move("click RestorePurchaseButton");
 		Assert.False(Save.noAds);
 		OnePF.OpenIAB.AddPurchase("gelato_noads");
@@ -134,7 +123,7 @@ public class ServicesTests : GameTest
 	[Fact]
 	public void SignInLeaderboardAndAchievements()
 	{
-		Launch();
+		Boot();
 		Player.Move("wait 5");
 		Image icon = GameObject.Find("GoogleServicesButton").GetComponent<Image>();
 		Assert.True(Save.autoLogin);
@@ -158,7 +147,7 @@ public class ServicesTests : GameTest
 	[Fact]
 	public void ComingBackSignedOutSavesAutoLoginOff()
 	{
-		Launch(4);
+		Boot(4);
 		Assert.True(Save.autoLogin);
 		Player.Move("pause");
 		Player.Move("resume");
@@ -171,7 +160,7 @@ public class ServicesTests : GameTest
 		DeltaDNA.DDNA.SetEngagement("onGameStart", new Dictionary<string, object> { { "adsFrequency", 4 }, { "adsCooldown", 12 } });
 		try
 		{
-			Launch();
+			Boot();
 			Assert.Equal((4, 12f), (HeyzapHandler.adsFrequency, HeyzapHandler.adsCooldown));
 			Assert.Contains("[DeltaDNA] event adsFreqSet {\"adsFrequency\":4,\"adsCooldown\":12}", log);
 		}
@@ -201,7 +190,7 @@ public class ServicesTests : GameTest
 	public void Attribution()
 	{
 		AppsFlyer.RecordAdClick("adnet", "spring");
-		Launch();
+		Boot();
 		string sent = Last("event appsFlyerAttribution");
 		foreach (string field in new[] { "\"afAttrStatus\":\"NON-ORGANIC\"", "\"afAttrMediaSource\":\"adnet\"", "\"afAttrCampaign\":\"spring\"", "afAttrClickTime", "afAttrInstallTime" })
 			Assert.Contains(field, sent);
@@ -224,7 +213,7 @@ public class ServicesTests : GameTest
 	[Fact]
 	public void Sharing()
 	{
-		Launch();
+		Boot();
 		Player.Move("wait 5");
 		Player.Move("swipe left");
 		Player.Move("wait 1");
@@ -251,7 +240,7 @@ public class ServicesTests : GameTest
 	[Fact]
 	public void Rating()
 	{
-		Launch(2);
+		Boot(2);
 		Player.Move("click RateButton");
 		Assert.Contains("OpenURL market://details?id=com.ixrizo.gelato", log);
 		Assert.NotNull(Last("event rateUs "));
@@ -260,7 +249,7 @@ public class ServicesTests : GameTest
 	[Fact]
 	public void APlayedGameReportsItsUnlocksEventsAndRewardedAd()
 	{
-		Launch();
+		Boot();
 		Save.gamesPlayed = 24;
 		foreach (string move in new[] { "wait 5", "swipe left", "wait 1", "click PauseButton", "click MenuButton", "wait 1", "click NewLevelButton", "wait 2", "right", "wait 1", "up", "wait 2" })
 			Player.Move(move);
