@@ -18,6 +18,7 @@ public class PlayTests : GameTest
 	static int Top => (int)gc.currentScoop.Peek().GetComponent<Scoop>().flavor;
 	static bool Near(Color _a, Color _b) => Mathf.Abs(_a.r - _b.r) + Mathf.Abs(_a.g - _b.g) + Mathf.Abs(_a.b - _b.b) < .05f;
 	static int[][] Orders() => wave.Select(h => h.scoop.ToArray()).ToArray();
+	static string Wave() => string.Join("|", wave.Select(h => string.Join(",", h.scoop)));
 
 	/// <summary>The ready cone whose order wants the stack's top scoop next (or, with _wrong, does not), else 0.</summary>
 	static int Cone(bool _wrong = false)
@@ -54,6 +55,7 @@ public class PlayTests : GameTest
 		Player.Move("wait 2");
 		Assert.Equal("Day 1", Text("Status"));
 		int[][] orders = Orders();
+		string first = Wave();
 		for (int i = 1; i < 5; i++)
 		{
 			Assert.Equal(orders[i].Length > 0 ? 1 : 0, menu.orderIndicators[i].alpha);
@@ -67,7 +69,7 @@ public class PlayTests : GameTest
 		Assert.Equal(gc.score / 6f, menu.dayProgressFill.fillAmount);
 		Player.Move("wait 0.5");
 		Assert.Equal(ScoopPositions.instance.conePosOut[cone], gc.conePool[cone].transform.position);
-		Play(() => !Orders().SequenceEqual(orders, new ArrayEq()));
+		Play(() => Wave() != first);
 		Assert.Contains(Orders(), o => o.Length > 0);
 	}
 
@@ -213,9 +215,14 @@ public class PlayTests : GameTest
 	{
 		Start(8);
 		SaveManager.instance.gameSaveData.vibrationMute = false;
-		var paid = Paid(() => Play(() => gc.score > 0 && Orders().Count(o => o.Length > 0 && o.All(f => f == 101)) > 1 && log.Contains("vibrate 30 ms")));
-		Console.WriteLine(string.Join(" ", paid.Select(p => string.Join(",", p.order) + ":" + p.pay)));
+		string trendy = null;
+		var paid = Paid(() => {
+			Play(() => log.Contains("vibrate 30 ms"));
+			Play(() => (trendy = Wave()).Contains("101") && Orders().SelectMany(o => o).Any(f => f != 101));
+			Play(() => Wave() != trendy);
+		});
 		Assert.Contains(paid, p => p.order.Contains(102) && p.pay == 5);
+		Assert.All(Orders().SelectMany(o => o), f => Assert.Equal(101, f));
 	}
 
 	[Fact]
@@ -312,15 +319,16 @@ public class PlayTests : GameTest
 		Assert.Equal("Scene_LevelMenu", Application.loadedLevelName);
 	}
 
-	/// <summary>A game on the shop ended by a swipe at an empty cone before any order is served.</summary>
-	void LoseAtOnce(string _wait = "wait 2")
+	/// <summary>A game ended by a swipe at a cone with no order before any order is served: no second chance.</summary>
+	void LoseAtOnce(string _wait = "wait 2", bool _retry = true)
 	{
 		Player.Move(_wait);
 		Player.Move(keys[Enumerable.Range(1, 4).First(i => !gc.coneReady[i])]);
 		Player.Move("wait 2");
 		Assert.True(gc.isGameOver);
 		Assert.False(menu.secondChanceGroup.activeSelf);
-		Player.Move("click RetryButton");
+		if (_retry)
+			Player.Move("click RetryButton");
 	}
 
 	[Fact]
@@ -341,9 +349,40 @@ public class PlayTests : GameTest
 		Assert.Equal(2, Ads());
 	}
 
-	class ArrayEq : IEqualityComparer<int[]>
+	/// <summary>
+	/// A trendy wave of five and a missed scoop: six trendy scoops come onto the stack while the first
+	/// waits on its cone, which still gets its trail back and empties when the order is served.
+	/// </summary>
+	[Fact]
+	public void AMissInATrendyWaveOfFiveKeepsEveryScoopsTrail()
 	{
-		public bool Equals(int[] a, int[] b) => a.SequenceEqual(b);
-		public int GetHashCode(int[] a) => a.Length;
+		Start(6);
+		Play(() => WaveManager.waveController.incomingScoops.Count == 5 && wave.All(h => h.scoop.All(f => f == 101)));
+		Player.Move("wait 2");
+		int cone = Enumerable.Range(1, 4).First(i => wave[i].scoop.Count > 1), done = Enumerable.Range(1, 4).First(i => wave[i].scoop.Count < 2);
+		Player.Move(keys[cone]);
+		if (wave[done].scoop.Count > 0)
+			Player.Move(keys[done]);
+		Player.Move(keys[done]);
+		Assert.Equal("Missed!", Text("Status"));
+		Player.Move("wait 2");
+		Player.Move("click SecondChanceYes");
+		Player.Move("wait 2");
+		Assert.Equal(2, gc.conePool[cone].transform.GetChild(1).childCount);
+		Play(() => gc.conePool[cone].transform.childCount == 1);
+		Assert.DoesNotContain(log, l => l.StartsWith("Exception"));
+	}
+
+	[Fact]
+	public void WatchAdWithNoAdReadySaysItFailedAfterFiveSeconds()
+	{
+		Start();
+		LoseAtOnce("wait 0", false);
+		Heyzap.HeyzapAds.Reset();
+		Player.Move("click WatchAdButton");
+		Player.Move("wait 4");
+		Assert.Equal("Loading...", Text("MascotBubbleText"));
+		Player.Move("wait 1");
+		Assert.Equal("Ad failed to load", Text("MascotBubbleText"));
 	}
 }

@@ -216,7 +216,7 @@ namespace UnityEngine
 				if (c.done) return;
 				if (!moved)
 				{
-					c.stack.Pop();
+					if (c.stack.Count > 0) c.stack.Pop();
 					if (c.stack.Count == 0) { c.done = true; coroutines.Remove(c); }
 					continue;
 				}
