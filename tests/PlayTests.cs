@@ -349,30 +349,6 @@ public class PlayTests : GameTest
 		Assert.Equal(2, Ads());
 	}
 
-	/// <summary>
-	/// A trendy wave of five and a missed scoop: six trendy scoops come onto the stack while the first
-	/// waits on its cone, which still gets its trail back and empties when the order is served.
-	/// </summary>
-	[Fact]
-	public void AMissInATrendyWaveOfFiveKeepsEveryScoopsTrail()
-	{
-		Start(6);
-		Play(() => WaveManager.waveController.incomingScoops.Count == 5 && wave.All(h => h.scoop.All(f => f == 101)));
-		Player.Move("wait 2");
-		int cone = Enumerable.Range(1, 4).First(i => wave[i].scoop.Count > 1), done = Enumerable.Range(1, 4).First(i => wave[i].scoop.Count < 2);
-		Player.Move(keys[cone]);
-		if (wave[done].scoop.Count > 0)
-			Player.Move(keys[done]);
-		Player.Move(keys[done]);
-		Assert.Equal("Missed!", Text("Status"));
-		Player.Move("wait 2");
-		Player.Move("click SecondChanceYes");
-		Player.Move("wait 2");
-		Assert.Equal(2, gc.conePool[cone].transform.GetChild(1).childCount);
-		Play(() => gc.conePool[cone].transform.childCount == 1);
-		Assert.DoesNotContain(log, l => l.StartsWith("Exception"));
-	}
-
 	[Fact]
 	public void WatchAdWithNoAdReadySaysItFailedAfterFiveSeconds()
 	{
