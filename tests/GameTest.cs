@@ -21,6 +21,7 @@ public abstract class GameTest : IDisposable
 		AppsFlyer.Reset();
 		Heyzap.HeyzapAds.Reset();
 		GooglePlayGames.PlayGamesPlatform.Reset();
+		(HeyzapHandler.adsFrequency, HeyzapHandler.adsCooldown) = (2, 30);
 		Listen();
 	}
 

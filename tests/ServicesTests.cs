@@ -158,13 +158,9 @@ public class ServicesTests : GameTest
 	public void Analytics()
 	{
 		DeltaDNA.DDNA.SetEngagement("onGameStart", new Dictionary<string, object> { { "adsFrequency", 4 }, { "adsCooldown", 12 } });
-		try
-		{
-			Boot();
-			Assert.Equal((4, 12f), (HeyzapHandler.adsFrequency, HeyzapHandler.adsCooldown));
-			Assert.Contains("[DeltaDNA] event adsFreqSet {\"adsFrequency\":4,\"adsCooldown\":12}", log);
-		}
-		finally { (HeyzapHandler.adsFrequency, HeyzapHandler.adsCooldown) = (2, 30); }
+		Boot();
+		Assert.Equal((4, 12f), (HeyzapHandler.adsFrequency, HeyzapHandler.adsCooldown));
+		Assert.Contains("[DeltaDNA] event adsFreqSet {\"adsFrequency\":4,\"adsCooldown\":12}", log);
 		Assert.Contains("YOUR_LIVE_ENVIRONMENT_KEY", Last("[DeltaDNA] started"));
 		Assert.Equal(1, PlayerPrefs.GetInt("DaysSinceStart"));
 		Relaunch();
