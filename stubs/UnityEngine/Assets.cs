@@ -82,8 +82,6 @@ namespace UnityEngine
 			pixels = new Color[width * height];
 		}
 		public void SetPixels(Color[] colors) => Array.Copy(colors, pixels, Math.Min(colors.Length, pixels.Length));
-		public Color[] GetPixels() => (Color[])pixels.Clone();
-		public Color GetPixel(int x, int y) => pixels[y * width + x];
 		public void Apply() { }
 
 		/// <summary>Copies from the screen, which the stand-in never draws on: its clear colour.</summary>

@@ -59,9 +59,7 @@ namespace UnityEngine
 		public static float deltaTime { get; private set; }
 		public static float unscaledDeltaTime { get; private set; }
 		public static float time { get; private set; }
-		public static float unscaledTime { get; private set; }
 		public static float realtimeSinceStartup { get; private set; }
-		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static int frameCount { get; private set; }
 		internal static void Advance()
 		{
@@ -69,10 +67,9 @@ namespace UnityEngine
 			unscaledDeltaTime = frame;
 			deltaTime = frame * timeScale;
 			time += deltaTime;
-			unscaledTime += frame;
 			realtimeSinceStartup += frame;
 		}
-		internal static void Reset() { timeScale = 1; deltaTime = unscaledDeltaTime = time = unscaledTime = realtimeSinceStartup = 0; fixedDeltaTime = 0.02f; frameCount = 0; }
+		internal static void Reset() { timeScale = 1; deltaTime = unscaledDeltaTime = time = realtimeSinceStartup = 0; frameCount = 0; }
 	}
 
 	public enum KeyCode { None, Space, Escape, UpArrow, DownArrow, LeftArrow, RightArrow, Alpha1, Alpha2, Alpha3, Alpha4, D, G, K, L, M, N, P, S, X, Z }
@@ -131,7 +128,6 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static bool isDebugBuild => true;
 		static void Emit(object message, LogType type, string stack = "") => Application.logMessageReceived?.Invoke(message?.ToString() ?? "Null", stack, type);
 		public static void Log(object message) => Emit(message, LogType.Log);
 		public static void LogWarning(object message) => Emit(message, LogType.Warning);
@@ -150,7 +146,6 @@ namespace UnityEngine
 	{
 		public float orthographicSize = 5;
 		public bool orthographic = true;
-		public Color backgroundColor = Color.black;
 		public static Camera main => GameObject.FindGameObjectsWithTag("MainCamera").Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
 		public Vector3 ScreenToWorldPoint(Vector3 p)
 		{

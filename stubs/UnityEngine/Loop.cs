@@ -158,13 +158,13 @@ namespace UnityEngine
 
 		static GameObject CopyTree(GameObject src, Transform parent, Dictionary<Object, Object> map)
 		{
-			var go = new GameObject(parent == null ? src.name + "(Clone)" : src.name) { tag = src.tag, layer = src.layer };
+			var go = new GameObject(parent == null ? src.name + "(Clone)" : src.name) { tag = src.tag };
 			map[src] = go;
 			RectTransform from = (RectTransform)src.transform, to = (RectTransform)go.transform;
 			map[from] = to;
 			to.SetParent(parent, false);
 			to.localPosition = from.localPosition; to.localRotation = from.localRotation; to.localScale = from.localScale;
-			to.sizeDelta = from.sizeDelta; to.anchorMin = from.anchorMin; to.anchorMax = from.anchorMax; to.pivot = from.pivot;
+			to.sizeDelta = from.sizeDelta; to.pivot = from.pivot;
 			foreach (var c in src.components.Skip(1)) map[c] = go.AddComponent(c.GetType());
 			foreach (var b in src.components.OfType<Behaviour>()) ((Behaviour)map[b]).enabled = b.enabled;
 			go.SetActive(src.activeSelf);

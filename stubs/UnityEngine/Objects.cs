@@ -13,7 +13,6 @@ namespace UnityEngine
 		internal bool destroyed, pendingDestroy;
 		string objName;
 		public virtual string name { get => objName; set => objName = value; }
-		public HideFlags hideFlags { get; set; }
 
 		public static implicit operator bool(Object o) => !ReferenceEquals(o, null) && !o.destroyed;
 		public static bool operator ==(Object a, Object b)
@@ -24,12 +23,10 @@ namespace UnityEngine
 		public static bool operator !=(Object a, Object b) => !(a == b);
 		public override bool Equals(object o) => ReferenceEquals(this, o) || (o == null && destroyed);
 		public override int GetHashCode() => base.GetHashCode();
-		public int GetInstanceID() => base.GetHashCode();
 		public override string ToString() => name;
 
 		public static void Destroy(Object obj) => Destroy(obj, 0);
 		public static void Destroy(Object obj, float t) { if (obj) Loop.ScheduleDestroy(obj, t); }
-		public static void DestroyImmediate(Object obj) { if (obj) Loop.DestroyNow(obj); }
 		public static void DontDestroyOnLoad(Object obj)
 		{
 			GameObject go = obj as GameObject ?? (obj as Component)?.gameObject;
@@ -42,7 +39,6 @@ namespace UnityEngine
 			Loop.objects.Where(g => g.activeInHierarchy && !g.pendingDestroy && !g.isPrefab).SelectMany(g => g.components).OfType<T>().ToArray();
 	}
 
-	public enum HideFlags { None = 0, HideAndDontSave = 61 }
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
 	public class GameObject : Object
@@ -51,7 +47,6 @@ namespace UnityEngine
 		internal bool kept, isPrefab;
 		bool active = true;
 		public string tag { get; set; } = "Untagged";
-		public int layer { get; set; }
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name, params Type[] types)
@@ -73,7 +68,6 @@ namespace UnityEngine
 			active = value;
 			if (was != activeInHierarchy) Loop.ActivationChanged(this, !was);
 		}
-		public bool CompareTag(string t) => tag == t;
 
 		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 		public Component AddComponent(Type type)
@@ -107,7 +101,6 @@ namespace UnityEngine
 		public static GameObject FindGameObjectWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
 		public static GameObject[] FindGameObjectsWithTag(string tag) =>
 			Loop.objects.Where(g => g.tag == tag && g.activeInHierarchy && !g.isPrefab && !g.destroyed).ToArray();
-		public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
 	}
 
 	public class Component : Object
@@ -122,7 +115,6 @@ namespace UnityEngine
 		public T[] GetComponents<T>() => owner.GetComponents<T>();
 		public T GetComponentInChildren<T>() => owner.GetComponentInChildren<T>();
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => owner.GetComponentsInChildren<T>(includeInactive);
-		public bool CompareTag(string t) => owner.tag == t;
 		public void SendMessage(string methodName, object value = null) => owner.SendMessage(methodName, value);
 	}
 
@@ -140,7 +132,6 @@ namespace UnityEngine
 				if (awoken && gameObject.activeInHierarchy) Loop.SetEnabledState(this, value);
 			}
 		}
-		public bool isActiveAndEnabled => isEnabled && gameObject.activeInHierarchy;
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -155,7 +146,6 @@ namespace UnityEngine
 		public void StopCoroutine(string methodName) => Loop.StopCoroutines(c => c.owner == this && c.name == methodName);
 		public void StopCoroutine(IEnumerator routine) => Loop.StopCoroutines(c => c.owner == this && c.routine == routine);
 		public void StopCoroutine(Coroutine routine) => Loop.StopCoroutines(c => c == routine);
-		public void StopAllCoroutines() => Loop.StopCoroutines(c => c.owner == this);
 		public static void print(object message) => Debug.Log(message);
 	}
 
@@ -196,7 +186,6 @@ namespace UnityEngine
 		}
 		public int GetSiblingIndex() => parentTransform == null ? 0 : parentTransform.children.IndexOf(this);
 		public void SetAsFirstSibling() => SetSiblingIndex(0);
-		public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 		public Transform Find(string n) => children.FirstOrDefault(c => c.name == n);
 
 		public Vector3 position
@@ -210,21 +199,15 @@ namespace UnityEngine
 			set => localRotation = parentTransform == null ? value : Quaternion.Euler(value.eulerAngles - parentTransform.rotation.eulerAngles);
 		}
 		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-		public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
 		public void Rotate(Vector3 euler) => localRotation = localRotation * Quaternion.Euler(euler);
 		public void Rotate(Vector3 axis, float angle) => Rotate(axis * angle);
-		public void Translate(Vector3 v) => localPosition += v;
 	}
 
 	public class RectTransform : Transform
 	{
 		public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
 		public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
-		public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
-		public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
 		public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
-		public Vector2 offsetMin { get; set; }
-		public Vector2 offsetMax { get; set; }
 		public Rect rect => new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y);
 	}
 }

@@ -40,7 +40,6 @@ namespace UnityEngine.Events
 	{
 		readonly List<UnityAction> listeners = new List<UnityAction>();
 		public void AddListener(UnityAction call) => listeners.Add(call);
-		public void RemoveListener(UnityAction call) => listeners.Remove(call);
 		public void RemoveAllListeners() => listeners.Clear();
 		public void Invoke() { foreach (var l in listeners.ToList()) l(); }
 	}
@@ -62,7 +61,6 @@ namespace UnityEngine.UI
 		static readonly List<Fade> fades = new List<Fade>();
 
 		public Color color { get; set; } = Color.white;
-		public bool raycastTarget { get; set; } = true;
 		public CanvasRenderer canvasRenderer => GetComponent<CanvasRenderer>() ?? gameObject.AddComponent<CanvasRenderer>();
 
 		public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
@@ -106,7 +104,6 @@ namespace UnityEngine.UI
 	{
 		public Sprite sprite { get; set; }
 		public float fillAmount { get; set; } = 1;
-		public bool preserveAspect { get; set; }
 	}
 
 	public class Text : MaskableGraphic
@@ -142,7 +139,6 @@ namespace UnityEngine.UI
 		public RectTransform content { get; set; }
 		public RectTransform viewport { get; set; }
 		public bool horizontal { get; set; } = true;
-		public bool vertical { get; set; }
 		float Span => Mathf.Max(1, content.childCount - 1) * ((RectTransform)(viewport ?? transform)).sizeDelta.x;
 		public float horizontalNormalizedPosition
 		{
@@ -224,6 +220,5 @@ namespace UnityEngine.SceneManagement
 	/// <summary>The scripts name this namespace; the scene calls they make are Application's.</summary>
 	public static class SceneManager
 	{
-		public static int sceneCountInBuildSettings => Loop.scenes.Count;
 	}
 }
