@@ -1,29 +1,41 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 /// <summary>
-/// A fixed number of inactive copies of one prefab under a parent, handed out round-robin.
+/// Inactive copies of one prefab under a parent. A copy handed out stays on its holder until it is
+/// put back under the parent; when none rests there, one more copy is made, so no holder loses its own.
 /// </summary>
 public class GameObjectPool
 {
 	GameObject parent;
-	GameObject[] pool;
+	GameObject prefab;
+	List<GameObject> pool = new List<GameObject>();
 	int current = -1;
 
 	public GameObjectPool(int _size, GameObject _prefab)
 	{
 		parent = new GameObject(_prefab.name + " Pool");
-		pool = new GameObject[_size];
+		prefab = _prefab;
 		for (int i = 0; i < _size; i++)
-		{
-			pool[i] = Object.Instantiate(_prefab);
-			pool[i].transform.SetParent(parent.transform);
-			pool[i].SetActive(false);
-		}
+			Add();
+	}
+
+	void Add()
+	{
+		GameObject copy = Object.Instantiate(prefab);
+		copy.transform.SetParent(parent.transform);
+		copy.SetActive(false);
+		pool.Add(copy);
 	}
 
 	public GameObject GetNext()
 	{
-		current = (current + 1) % pool.Length;
+		current = pool.FindIndex(_copy => _copy.transform.parent == parent.transform);
+		if (current < 0)
+		{
+			Add();
+			current = pool.Count - 1;
+		}
 		return pool[current];
 	}
 

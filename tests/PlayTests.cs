@@ -349,6 +349,34 @@ public class PlayTests : GameTest
 		Assert.Equal(2, Ads());
 	}
 
+	/// <summary>
+	/// A trendy wave of five and a missed scoop: six trendy scoops come onto the stack while the first
+	/// waits on its cone; every scoop keeps its own trail, that order is served and the next wave comes.
+	/// </summary>
+	[Fact]
+	public void AMissInATrendyWaveOfFiveKeepsEveryScoopsTrail()
+	{
+		Start(10);
+		Play(() => WaveManager.waveController.incomingScoops.Count == 5 && wave.All(h => h.scoop.All(f => f == 101)));
+		Player.Move("wait 2");
+		int cone = Enumerable.Range(1, 4).First(i => wave[i].scoop.Count > 1), done = Enumerable.Range(1, 4).First(i => wave[i].scoop.Count < 2);
+		Player.Move(keys[cone]);
+		if (wave[done].scoop.Count > 0)
+			Player.Move(keys[done]);
+		Player.Move(keys[done]);
+		Assert.Equal("Missed!", Text("Status"));
+		Player.Move("wait 2");
+		Player.Move("click SecondChanceYes");
+		Player.Move("wait 2");
+		Transform[] scoops = gc.currentScoop.Select(s => s.transform).Append(gc.conePool[cone].transform.GetChild(1)).ToArray();
+		Assert.All(scoops, s => Assert.Equal(2, s.childCount));
+		Assert.Equal(scoops.Length, scoops.Select(s => s.GetChild(1)).Distinct().Count());
+		string trendy = Wave();
+		Play(() => gc.conePool[cone].transform.childCount == 1);
+		Play(() => Wave() != trendy && Orders().Any(o => o.Length > 0));
+		Assert.DoesNotContain(log, l => l.StartsWith("Exception"));
+	}
+
 	[Fact]
 	public void WatchAdWithNoAdReadySaysItFailedAfterFiveSeconds()
 	{

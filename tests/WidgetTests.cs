@@ -147,9 +147,11 @@ public class WidgetTests : GameTest
 		GelatoTrails trails = Object.FindObjectsOfType<GelatoTrails>().Single();
 		foreach (Flavor f in new[] { (Flavor)0, (Flavor)4, Flavor.rush, Flavor.golden })
 		{
-			GameObject[] pool = Enumerable.Range(0, 6).Select(i => trails.GetNext(f)).ToArray();
-			Assert.Equal(5, pool.Distinct().Count());
-			Assert.Same(pool[0], pool[5]);
+			GameObject holder = new GameObject("Holder");
+			GameObject[] pool = Enumerable.Range(0, 6).Select(i => trails.GetNext(f)).Select(t => { t.transform.SetParent(holder.transform); return t; }).ToArray();
+			Assert.Equal(6, pool.Distinct().Count());
+			trails.ResetParent(f, pool[2]);
+			Assert.Same(pool[2], trails.GetNext(f));
 			Assert.Equal("Trail " + (f < Flavor.rush ? "flavour " + (int)f : f.ToString()) + "(Clone)", pool[0].name);
 		}
 	}
