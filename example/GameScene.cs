@@ -32,7 +32,8 @@ public static partial class Scenes
 		trails.trailPrefabs = Enumerable.Range(0, 5).Select(i => Go("Trail flavour " + i, prefabs)).ToArray();
 		trails.powerTrailPrefabs = new[] { "rush", "trendy", "golden" }.Select(n => Go("Trail " + n, prefabs)).ToArray();
 
-		GameObject area = Go("GameArea", canvas);
+		// The shop stands in world units before the camera, off the canvas.
+		GameObject area = Go("GameArea");
 		GameController gc = Add<GameController>("GameController");
 		gc.gelatoTrails = trails;
 		gc.storedScoopParent = Go("StoredScoops", area);
@@ -107,8 +108,8 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// Cones 3.5 units out from the stack, gone at 8; six spots each for the stack, the four cones (the
-	/// sixth is a missed scoop's end) and the store off screen.
+	/// Cones 3.5 units out from the stack (in the camera's view), gone at 8; six spots each for the stack,
+	/// the four cones (the sixth is a missed scoop's end) and the store off screen.
 	/// </summary>
 	static void Positions()
 	{

@@ -133,11 +133,11 @@ public static class Player
 	}
 
 	/// <summary>
-	/// Interactable, and no CanvasGroup above it blocks it.
+	/// Interactable, its image on the screen, and no CanvasGroup above it blocks it.
 	/// </summary>
 	static bool Clickable(Button _button)
 	{
-		if (!_button.enabled || !_button.interactable)
+		if (!_button.enabled || !_button.interactable || !Shown(_button.GetComponent<Image>()))
 			return false;
 		for (Transform t = _button.transform; t != null; t = t.parent)
 			if (t.GetComponent<CanvasGroup>() != null && !t.GetComponent<CanvasGroup>().interactable)
@@ -147,8 +147,10 @@ public static class Player
 
 	/// <summary>
 	/// Every active, enabled Text with text and Image with a sprite, named with its parent's name, unless
-	/// faded out (its colour or renderer alpha, or a CanvasGroup's above it, is 0) or slid off the screen
-	/// (the scripts park panels at ±1300 and more from the centre).
+	/// faded out (its colour or renderer alpha, or a CanvasGroup's above it, is 0) or off the screen: on a
+	/// Canvas, slid past the screen's pixels (the scripts park panels at ±1300 and more from the centre);
+	/// outside one (the shop), outside the main camera's view. Then the music heard: each playing,
+	/// unmuted audio source above volume 0, by its clip's name.
 	/// </summary>
 	static Dictionary<Component, string> Visible()
 	{
@@ -159,6 +161,9 @@ public static class Player
 		foreach (Image i in UnityEngine.Object.FindObjectsOfType<Image>())
 			if (Shown(i) && i.sprite != null)
 				now[i] = Label(i) + "[" + i.sprite.name + "]";
+		foreach (AudioSource a in UnityEngine.Object.FindObjectsOfType<AudioSource>())
+			if (a.isPlaying && !a.mute && a.volume > 0)
+				now[a] = "  music: " + a.clip.name;
 		return now;
 	}
 
@@ -169,14 +174,23 @@ public static class Player
 
 	static bool Shown(Graphic _graphic)
 	{
-		Vector3 p = _graphic.transform.position;
-		if (!_graphic.enabled || _graphic.color.a <= 0 || _graphic.canvasRenderer.GetAlpha() <= 0
-			|| Mathf.Abs(p.x) > Host.ScreenWidth / 2f || Mathf.Abs(p.y) > Host.ScreenHeight / 2f)
+		if (!_graphic.enabled || _graphic.color.a <= 0 || _graphic.canvasRenderer.GetAlpha() <= 0)
 			return false;
+		bool onCanvas = false;
 		for (Transform t = _graphic.transform; t != null; t = t.parent)
+		{
 			if (t.GetComponent<CanvasGroup>() != null && t.GetComponent<CanvasGroup>().alpha <= 0)
 				return false;
-		return true;
+			onCanvas |= t.GetComponent<Canvas>() != null;
+		}
+		Vector3 p = _graphic.transform.position;
+		Vector2 half = new Vector2(Host.ScreenWidth, Host.ScreenHeight) / 2f;
+		if (!onCanvas && Camera.main != null)
+		{
+			p -= Camera.main.transform.position;
+			half *= Camera.main.orthographicSize / half.y;
+		}
+		return Mathf.Abs(p.x) <= half.x && Mathf.Abs(p.y) <= half.y;
 	}
 
 	static void Look()

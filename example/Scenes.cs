@@ -100,7 +100,8 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// The main camera and the managers every scene holds (the first copies are kept), then the canvas.
+	/// The main camera (its view takes in the shop's cones, 3.5 units to each side on a tall screen), the
+	/// managers every scene holds (the first copies are kept), then the canvas.
 	/// </summary>
 	static GameObject Common()
 	{
@@ -109,7 +110,7 @@ public static partial class Scenes
 		cam.transform.position = new Vector3(0, 0, -10);
 		Camera c = cam.AddComponent<Camera>();
 		c.orthographic = true;
-		c.orthographicSize = 5;
+		c.orthographicSize = 7;
 		cam.AddComponent<AudioListener>();
 
 		GameObject m = Go("ManagerObject");

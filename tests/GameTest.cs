@@ -35,6 +35,17 @@ public abstract class GameTest : IDisposable
 		Player.Boot(dataPath, _scene, Heard);
 	}
 
+	/// <summary>What the start prints for _move: the log, then what changed on the screen.</summary>
+	protected static string Screen(string _move)
+	{
+		TextWriter console = Console.Out;
+		StringWriter screen = new StringWriter();
+		Console.SetOut(screen);
+		try { Player.Move(_move); }
+		finally { Console.SetOut(console); }
+		return screen.ToString();
+	}
+
 	public void Dispose()
 	{
 		Host.Reset();

@@ -59,8 +59,6 @@ public class LaunchTests : JobTest
 		Assert.Equal(title.shadowColor[3], title.moreShadows[0].color);
 		Assert.Equal(title.shadowColor[3], title.shadows[0].effectColor);
 		Assert.Contains(title.flickScoop.sprite, title.flavors.Take(4));
-		AudioSource music = AudioManager.instance.GetComponent<AudioSource>();
-		Assert.True(music.isPlaying && music.clip.name == "bgm_menu");
 		Assert.Contains("[PlayGames] this device's player signed in", log);
 		Assert.Contains("[OpenIAB] init: billing supported", log);
 		Assert.False(title.flickText.activeSelf);
@@ -70,6 +68,7 @@ public class LaunchTests : JobTest
 		Assert.False(title.instruction.activeSelf);
 		Player.Move("wait 1");
 		Assert.True(title.instruction.activeSelf);
+		Assert.Contains("music: bgm_menu", Screen("look"));
 		Player.Move("back");
 		Assert.True(Host.QuitRequested);
 	}

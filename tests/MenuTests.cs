@@ -51,6 +51,7 @@ public class MenuTests : JobTest
 		Assert.Contains("sound shopparlor", log);
 
 		Player.Move("click NewLevelButton");
+		Player.Move("wait 1");
 		Assert.Equal("Scene_GameMenu", Scene);
 		Assert.Equal(2, SaveManager.instance.gameSaveData.lastWeek);
 		Player.Move("wait 1");
@@ -95,16 +96,16 @@ public class MenuTests : JobTest
 	public void LoadingScreen()
 	{
 		Boot(4);
-		GameObject loading = Find<MainMenu>().loadingGroup;
-		LoadingTips tips = loading.GetComponent<LoadingTips>();
-		UnityEngine.UI.Text text = loading.GetComponent<LoadingScreenAnimation>().loadingText;
-		Assert.False(loading.activeSelf);
+		LoadingTips tips = Find<MainMenu>().loadingGroup.GetComponent<LoadingTips>();
+		Assert.DoesNotContain("Loading", Screen("look"));
 		Player.Move("click OptionsButton");
-		Player.Move("click TutorialButton");
-		Assert.Equal("Scene_Tutorial", Scene);
-		Assert.True(loading.activeSelf);
-		Assert.Equal("Loading.", text.text);
+		string screen = Screen("click TutorialButton");
+		Assert.Equal("Scene_LevelMenu", Scene);
+		Assert.Contains("Loading/LoadingText: \"Loading.", screen);
+		Assert.Contains("Loading/TipText: \"" + tips.tipText.text + "\"", screen);
+		Assert.Contains("Loading/TipImage: [" + tips.tipImage.sprite.name + "]", screen);
 		Assert.Equal(Array.IndexOf(tips.tips, tips.tipText.text), Array.IndexOf(tips.images, tips.tipImage.sprite));
+		Assert.Contains("== Scene_Tutorial ==", Screen("wait 1"));
 	}
 
 	[Fact]
@@ -119,6 +120,7 @@ public class MenuTests : JobTest
 		Assert.Equal(Vector3.zero, Options());
 		Assert.Equal(.7f, menu.greyoutImage.color.a, 3);
 		Assert.False(menu.levelSelectGroup.interactable || menu.levelSelectScrollRect.enabled);
+		Assert.Contains("music: bgm_menu", Screen("look"));
 
 		log.Clear();
 		Player.Move("click ToggleSound");
@@ -131,6 +133,7 @@ public class MenuTests : JobTest
 		Player.Move("click ToggleMusic");
 		Assert.True(save.musicMute && AudioManager.instance.isBGMAudioMuted);
 		Assert.Equal(off, menu.musicImage.color);
+		Assert.DoesNotContain("music:", Screen("look"));
 		Player.Move("click ToggleVibration");
 		Assert.False(save.vibrationMute);
 		Assert.Equal(on, menu.vibrationImage.color);

@@ -52,7 +52,8 @@ public class PlayTests : GameTest
 		int stack = gc.currentScoop.Count;
 		Host.Run(0.3f);
 		Assert.Equal(stack + 1, gc.currentScoop.Count);
-		Player.Move("wait 2");
+		Assert.Contains("music: bgm_start", Screen("look"));
+		Player.Move("wait 1.5");
 		Assert.Equal("Day 1", Text("Status"));
 		int[][] orders = Orders();
 		string first = Wave();
@@ -71,6 +72,10 @@ public class PlayTests : GameTest
 		Assert.Equal(ScoopPositions.instance.conePosOut[cone], gc.conePool[cone].transform.position);
 		Play(() => Wave() != first);
 		Assert.Contains(Orders(), o => o.Length > 0);
+		string screen = Screen("look");
+		Assert.Contains("music: bgm_play", screen);
+		Assert.Contains("GameArea/Cone", screen);
+		Assert.DoesNotContain("StoredScoops/", screen);
 	}
 
 	[Fact]
@@ -195,13 +200,12 @@ public class PlayTests : GameTest
 	public void PowerUps()
 	{
 		Start(10);
-		AudioSource[] music = SaveManager.instance.GetComponents<AudioSource>();
 		var paid = Paid(() => {
 			Play(() => gc.rushHour);
 			Assert.Equal(1.3f, Time.timeScale);
 			Assert.Equal("x6", Text("RushMultiplier"));
 			Player.Move("wait 1");
-			Assert.True(music[1].volume > 0 && music[0].volume < 1);
+			Assert.Contains("music: bgm_rush", Screen("look"));
 			Play(() => !gc.rushHour);
 		});
 		Assert.Equal(1, Time.timeScale);
@@ -230,6 +234,8 @@ public class PlayTests : GameTest
 	{
 		Start();
 		Play(() => gc.score > 0);
+		Player.Move("click MenuButton");
+		Assert.False(menu.loadingGroup.activeSelf);
 		Player.Move("click PauseButton");
 		float anger = gc.customerAnger;
 		Player.Move("wait 1");

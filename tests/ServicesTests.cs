@@ -247,7 +247,7 @@ public class ServicesTests : GameTest
 	{
 		Boot();
 		Save.gamesPlayed = 24;
-		foreach (string move in new[] { "wait 5", "swipe left", "wait 1", "click PauseButton", "click MenuButton", "wait 1", "click NewLevelButton", "wait 2", "right", "wait 1", "up", "wait 2" })
+		foreach (string move in new[] { "wait 5", "swipe left", "wait 1", "click PauseButton", "click MenuButton", "wait 2", "click NewLevelButton", "wait 2", "left", "wait 1", "up", "wait 2", "click SecondChanceNo" })
 			Player.Move(move);
 		Assert.Contains("[PlayGames] progress 100 on ACHIEVEMENT_ID_25_SCOOPINGS", log);
 		Assert.Contains("\"dayReached\":0", Last("event gameResult "));

@@ -266,7 +266,7 @@ namespace UnityEngine
 			UI.Graphic.RunFades();
 			foreach (var op in loading.ToList())
 			{
-				op.progress = Mathf.Min(0.9f, op.progress + 0.3f);
+				op.progress = Mathf.Min(0.9f, op.progress + 0.9f / 60);
 				if (op.progress >= 0.9f && op.allowSceneActivation && pendingScene < 0) { pendingScene = op.scene; loading.Remove(op); pendingOp = op; }
 			}
 			GUI.drawn.Clear();
