@@ -16,16 +16,17 @@ public static class Player
 		{ "up", new Vector2(0, 1) }, { "down", new Vector2(0, -1) }, { "left", new Vector2(-1, 0) }, { "right", new Vector2(1, 0) } };
 	static readonly Dictionary<string, KeyCode> keys = new Dictionary<string, KeyCode> {
 		{ "up", KeyCode.UpArrow }, { "down", KeyCode.DownArrow }, { "left", KeyCode.LeftArrow }, { "right", KeyCode.RightArrow } };
-	static Dictionary<Component, string> seen = new Dictionary<Component, string>();
+	static Dictionary<object, string> seen = new Dictionary<object, string>();
 	static string scene;
 
 	/// <summary>
 	/// A fresh run on _dataDir: every scene registered, the first (or _scene) loaded and half a second played.
-	/// _log (a test's) hears the log from the start.
+	/// _log (a test's) hears the log from the start; _debugger puts the Debugger overlay in every scene.
 	/// </summary>
-	public static void Boot(string _dataDir, int _scene = 0, Application.LogCallback _log = null)
+	public static void Boot(string _dataDir, int _scene = 0, Application.LogCallback _log = null, bool _debugger = false)
 	{
 		Host.Reset();
+		Scenes.debugger = _debugger;
 		Directory.CreateDirectory(_dataDir);
 		Host.PersistentDataPath = _dataDir;
 		Application.logMessageReceived += (_msg, _stack, _type) => Console.WriteLine(_type == LogType.Log ? "  log: " + _msg : "  " + _type + ": " + _msg);
@@ -150,11 +151,11 @@ public static class Player
 	/// faded out (its colour or renderer alpha, or a CanvasGroup's above it, is 0) or off the screen: on a
 	/// Canvas, slid past the screen's pixels (the scripts park panels at ±1300 and more from the centre);
 	/// outside one (the shop), outside the main camera's view. Then the music heard: each playing,
-	/// unmuted audio source above volume 0, by its clip's name.
+	/// unmuted audio source above volume 0, by its clip's name. Then each non-blank text OnGUI drew.
 	/// </summary>
-	static Dictionary<Component, string> Visible()
+	static Dictionary<object, string> Visible()
 	{
-		Dictionary<Component, string> now = new Dictionary<Component, string>();
+		Dictionary<object, string> now = new Dictionary<object, string>();
 		foreach (Text t in UnityEngine.Object.FindObjectsOfType<Text>())
 			if (Shown(t) && !string.IsNullOrEmpty(t.text))
 				now[t] = Label(t) + "\"" + t.text.Replace("\n", " ") + "\"";
@@ -164,6 +165,9 @@ public static class Player
 		foreach (AudioSource a in UnityEngine.Object.FindObjectsOfType<AudioSource>())
 			if (a.isPlaying && !a.mute && a.volume > 0)
 				now[a] = "  music: " + a.clip.name;
+		foreach (string g in Host.Gui)
+			if (!string.IsNullOrWhiteSpace(g))
+				now["gui: " + g] = "  gui: " + g;
 		return now;
 	}
 
@@ -203,7 +207,7 @@ public static class Player
 
 	/// <summary>
 	/// The scene's name when it changed, then each Text or Image new or changed (or moved to another
-	/// parent, as a scoop to a cone) since the last print.
+	/// parent, as a scoop to a cone), music or drawn text new since the last print.
 	/// </summary>
 	static void Show()
 	{
@@ -212,8 +216,8 @@ public static class Player
 			scene = Application.loadedLevelName;
 			Console.WriteLine("== " + scene + " ==");
 		}
-		Dictionary<Component, string> now = Visible();
-		foreach (KeyValuePair<Component, string> p in now)
+		Dictionary<object, string> now = Visible();
+		foreach (KeyValuePair<object, string> p in now)
 			if (!seen.TryGetValue(p.Key, out string old) || old != p.Value)
 				Console.WriteLine(p.Value);
 		seen = now;

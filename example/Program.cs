@@ -4,7 +4,7 @@ using UnityEngine;
 
 /// <summary>
 /// The start: `--data DIR` (else $GAME_DATA, else ~/.icecream-data) holds the save; `--seed N` makes the
-/// random waves repeat. Then one typed move a line.
+/// random waves repeat; `--debugger` plays a development build, with the Debugger overlay. Then one typed move a line.
 /// </summary>
 public static class Program
 {
@@ -18,7 +18,7 @@ public static class Program
 		int seed = Array.IndexOf(_args, "--seed");
 		if (seed >= 0 && seed + 1 < _args.Length)
 			UnityEngine.Random.InitState(int.Parse(_args[seed + 1]));
-		Player.Boot(dir);
+		Player.Boot(dir, _debugger: Array.IndexOf(_args, "--debugger") >= 0);
 		string line;
 		while (!Host.QuitRequested && (line = Console.ReadLine()) != null)
 		{

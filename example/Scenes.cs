@@ -12,6 +12,8 @@ using UnityEngine.UI.Extensions;
 public static partial class Scenes
 {
 	public static readonly string[] names = { "Scene_Splash1", "Scene_Splash2", "Scene_TitleMenu", "Scene_Tutorial", "Scene_LevelMenu", "Scene_GameMenu" };
+	/// <summary>A development build: every scene holds the Debugger overlay.</summary>
+	public static bool debugger;
 
 	public static void Register()
 	{
@@ -101,7 +103,7 @@ public static partial class Scenes
 
 	/// <summary>
 	/// The main camera (its view takes in the shop's cones, 3.5 units to each side on a tall screen), the
-	/// managers every scene holds (the first copies are kept), then the canvas.
+	/// managers every scene holds (the first copies are kept), the Debugger in a development build, then the canvas.
 	/// </summary>
 	static GameObject Common()
 	{
@@ -123,6 +125,12 @@ public static partial class Scenes
 		m.AddComponent<Sharing>();
 		m.AddComponent<LevelValues>();
 		Add<AppsFlyerTrackerCallbacks>("AppsFlyerTrackerCallbacks");
+		if (debugger)
+		{
+			Debugger d = Add<Debugger>("Debugger");
+			d.fontSize = 20;
+			d.version = Application.version;
+		}
 
 		GameObject canvas = Go("Canvas");
 		canvas.AddComponent<Canvas>();

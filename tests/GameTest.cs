@@ -28,11 +28,13 @@ public abstract class GameTest : IDisposable
 	void Listen() => Application.logMessageReceived += Heard;
 	void Heard(string message, string stack, LogType type) => log.Add(type == LogType.Log ? message : type + ": " + message);
 
-	/// <summary>The start's run: every scene registered, _scene loaded and half a second played.</summary>
-	protected void Boot(int _scene = 0, int _seed = 1)
+	/// <summary>
+	/// The start's run: every scene registered, _scene loaded and half a second played; _debugger as `--debugger`.
+	/// </summary>
+	protected void Boot(int _scene = 0, int _seed = 1, bool _debugger = false)
 	{
 		UnityEngine.Random.InitState(_seed);
-		Player.Boot(dataPath, _scene, Heard);
+		Player.Boot(dataPath, _scene, Heard, _debugger);
 	}
 
 	/// <summary>What the start prints for _move: the log, then what changed on the screen.</summary>

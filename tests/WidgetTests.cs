@@ -8,31 +8,19 @@ using Xunit;
 
 public class WidgetTests : GameTest
 {
-	static Debugger NewDebugger()
-	{
-		Debugger d = new GameObject("Debugger").AddComponent<Debugger>();
-		d.fontSize = 20;
-		d.version = "1.2";
-		return d;
-	}
-
 	[Fact]
 	public void DebugOverlay()
 	{
-		Boot(2);
-		Debugger first = NewDebugger();
-		Host.Frame();
-		Assert.Equal(new[] { "Debugger On", " ", " ", "Debugger has been started", "Build: 1.2", "Platform: Android" }, Host.Gui);
+		Boot(2, _debugger: true);
+		Debugger first = Debugger.Instance;
+		Assert.Contains("  gui: Debugger On\n  gui: Debugger has been started\n  gui: Build: 1.0\n  gui: Platform: Android", Screen("look"));
 		Host.LoadScene(4);
-		Debugger second = NewDebugger();
 		Host.Frame();
-		Assert.True(first);
-		Assert.False(second);
-		Assert.Same(first, Debugger.Instance);
+		Assert.Same(first, Assert.Single(Object.FindObjectsOfType<Debugger>()));
+		Assert.Contains("gui: Build: 1.0", Screen("look"));
 		for (int i = 1; i <= 4; i++)
-			first.Log("line " + i);
-		Host.Frame();
-		Assert.Equal(new[] { "Debugger On", "Platform: Android", "line 1", "line 2", "line 3", "line 4" }, Host.Gui);
+			Debugger.Instance.Log("line " + i);
+		Assert.Equal("  gui: line 1\n  gui: line 2\n  gui: line 3\n  gui: line 4\n", Screen("wait 0.1"));
 	}
 
 	[Fact]
