@@ -69,14 +69,14 @@ public class AnalyticsManager : MonoBehaviour
 
 	public void GameOpened()
 	{
-		// Only the day of the month is stored, so opening the game on the same date in a different
-		// month does not count as a new day.
+		// Only the day of the month is stored here; CalculateDifferenceDays compares whole dates, so
+		// the same day number in a later month still counts as a new day.
 		currentDay = System.DateTime.Today.Day;
 		if(PlayerPrefs.GetInt("CurrentDay") != currentDay)
 		{
 			PlayerPrefs.SetInt("CurrentDay", currentDay);
-			CalculateDifferenceDays();
 		}
+		CalculateDifferenceDays();
 	}
 
 	public void GameInstalled(string adID, string mediaSource = null, string campaign = null)

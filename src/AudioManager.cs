@@ -314,6 +314,8 @@ public class AudioManager : MonoBehaviour {
 		
 		// This stops a pending intro wait, so play and rush don't start over the menu music.
 		StopCoroutine ("WaitForIntro");
+		// A running cross-fade would keep lowering the menu track.
+		StopCoroutine ("CrossFader");
 		
 		BGMAudioSourceCross.Stop();
 		BGMAudioSourceIntro.Stop();

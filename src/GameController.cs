@@ -568,10 +568,9 @@ public class GameController : MonoBehaviour {
 	}
 
 	public void PlaceScoop (Flavor _flavor) {
-	
-		WaveManager.waveController.incomingScoops.Dequeue();
 
 		if (currentScoop.Count <5 ) {
+			WaveManager.waveController.incomingScoops.Dequeue();
             AudioManager.instance.PlayAudioClip(SFXType.swish, 0.5f);
 
 			if(storedScoop.Peek().transform.childCount > 1) {
@@ -775,7 +774,7 @@ public class GameController : MonoBehaviour {
 			}
 			iTween.MoveTo(conePool[(int)_direction], iTween.Hash("position", ScoopPositions.instance.conePosOut[(int)_direction], "time", difficultyController.GetTimeToSlide(currentDay)));
 			coneParticles[(int)_direction].Play ();
-			coneParticles[(int)_direction].startColor = coneParticles[(int)_direction].startColor = new Color (205, 166, 0, 0.85f);
+			coneParticles[(int)_direction].startColor = coneParticles[(int)_direction].startColor = new Color (205/255f, 166/255f, 0, 0.85f);
 			MatchComplete (_direction, scoopSpot [(int)_direction].scoop.Count, isRushScoop, isTrendyScoop, isGoldenScoop);
 			yield return new WaitForSeconds(difficultyController.GetTimeToSlide(currentDay));
 			yield return new WaitForSeconds(difficultyController.GetTimeToSlide(currentDay) * 0.5f);

@@ -375,7 +375,7 @@ public class GameMenu : GenericMenu
     {
         iTween.MoveTo(rushHourIndicator, iTween.Hash("position", new Vector3(rushHourIndicatorStartPos.x, rushHourIndicatorStartPos.y + 4, rushHourIndicatorStartPos.z), "time", .15f, "easetype", iTween.EaseType.spring));
         yield return new WaitForSeconds(.15f);
-        rushHourIndicator.transform.SetSiblingIndex(rushHourIndicator.transform.GetSiblingIndex() - 2);
+        rushHourIndicator.transform.SetSiblingIndex(rushHourIndicator.transform.GetSiblingIndex() + 2);
         iTween.MoveTo(rushHourIndicator, iTween.Hash("position", new Vector3(rushHourIndicatorStartPos.x, rushHourIndicatorStartPos.y, rushHourIndicatorStartPos.z), "time", .15f, "easetype", iTween.EaseType.spring));
 
     }
@@ -531,6 +531,7 @@ public class GameMenu : GenericMenu
 
     void OnIncentivizedShown(EventData data)
     {
+        StopWatchAdTimeOut();
         SecondChanceShowing();
     }
 

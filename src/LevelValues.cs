@@ -69,7 +69,8 @@ public class LevelValues : MonoBehaviour {
     public float GetAngerRate (int _index)
     {
         // The rate climbs once every five days; day 10 gives 0.09 + 2 * 0.000833, about 0.0917.
-        if ((_index / 5) * 0.0008333333f < 0.1f)
+        // It is held at 0.1 from day 65 on.
+        if (0.09f + ((_index / 5) * 0.0008333333f) < 0.1f)
             return 0.09f + ((_index / 5) * 0.0008333333f);
         else return 0.1f;
     }

@@ -118,12 +118,18 @@ public class SaveManager : MonoBehaviour
         {
             BinaryFormatter bf = new BinaryFormatter();
             // The binder allows only SaveData and its bool and int arrays. Any other type makes
-            // Deserialize throw SerializationException.
+            // Deserialize throw SerializationException, as a cut-off or damaged file does; such a
+            // file is replaced with a default save.
             bf.Binder = new SaveDataBinder();
-            FileStream file = File.Open(gameSaveDataPath, FileMode.Open);
-
-            gameSaveData = (SaveData)bf.Deserialize(file);
-            file.Close();
+            try
+            {
+                using (FileStream file = File.Open(gameSaveDataPath, FileMode.Open))
+                    gameSaveData = (SaveData)bf.Deserialize(file);
+            }
+            catch (SerializationException)
+            {
+                DeleteGameData();
+            }
 
             // Fields missing from an older save come back as null or 0 and are patched here. The
             // patched values reach disk only on the next save.

@@ -62,8 +62,8 @@ public class Sharing : MonoBehaviour
 			}
 		}
 
-		// Gives the deactivations above one frame before the pixels are read.
-		yield return null;
+		// Pixels are read once the frame, without the hidden menus, has been drawn.
+		yield return new WaitForEndOfFrame();
 
 		Texture2D screenTexture = new Texture2D (Screen.width, Screen.height);
 		screenTexture.ReadPixels (new Rect (0, 0, Screen.width, Screen.height), 0, 0);
@@ -82,6 +82,7 @@ public class Sharing : MonoBehaviour
 		// same file.
 		destination = Path.Combine (Application.persistentDataPath, DateTime.Now.ToString("yyyy-MM-dd-HHmmss") + ".png");
 		byte[] dataToSave = screenTexture.EncodeToPNG();
+		Destroy(screenTexture);
 
 		File.WriteAllBytes (destination, dataToSave);
 
@@ -98,7 +99,7 @@ public class Sharing : MonoBehaviour
 
 		intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_STREAM"), uriObject);
 		intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"), textToShare); 
-		intentObject.Call<AndroidJavaObject>("setType", "image/jpeg");
+		intentObject.Call<AndroidJavaObject>("setType", "image/png");
 
 		AndroidJavaClass unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 		AndroidJavaObject currentActivity = unity.GetStatic<AndroidJavaObject>("currentActivity");

@@ -165,6 +165,9 @@ public class TitleMenu : GenericMenu {
 	}
 
 	IEnumerator OnFlick(int _dir) {
+		// Only the first flick counts; a held key or a second swipe starts nothing more.
+		if(allowFinishLoad) yield break;
+		allowFinishLoad = true;
 		flickText.SetActive(false);
 		AudioManager.instance.PlayAudioClip(SFXType.swish, 1.0f);
 		

@@ -69,6 +69,12 @@ public class LaunchTests : JobTest
 		Player.Move("wait 1");
 		Assert.True(title.instruction.activeSelf);
 		Assert.Contains("music: bgm_menu", Screen("look"));
+		for (int i = 0; i < 3; i++)
+		{
+			Host.SetAxis("Horizontal", -1);
+			Host.Frame();
+		}
+		Assert.Single(log, "sound swish");
 		Player.Move("back");
 		Assert.True(Host.QuitRequested);
 	}

@@ -59,7 +59,7 @@ public class MenuTests : JobTest
 	}
 
 	[Fact]
-	public void LevelListStopsAtItsEndsAndShowsTheTruckLiveOnlyOnItsShop()
+	public void LevelListStopsAtItsEndsWithOrWithoutItsButtonsAndShowsTheTruckLiveOnlyOnItsShop()
 	{
 		BootWith(4, 6);
 		HorizontalScrollSnap snap = Find<HorizontalScrollSnap>();
@@ -76,17 +76,25 @@ public class MenuTests : JobTest
 		Player.Move("click NextButton");
 		Player.Move("wait 1");
 		Assert.Equal(("11", "?????"), (Text("LevelNumber"), Text("LevelName")));
+		snap.PrevButton = snap.NextButton = null;
+		Player.Move("click PrevButton");
+		Player.Move("wait 1");
+		Assert.Equal(("6", "Truck"), (Text("LevelNumber"), Text("LevelName")));
 	}
 
 	[Fact]
-	public void AQuickDragMovesOneShopAndASlowOneSnapsToTheNearest()
+	public void AQuickDragMovesOneShopOrSnapsBackAtAnEndAndASlowOneSnapsToTheNearest()
 	{
 		BootWith(4, 12);
+		HorizontalScrollSnap snap = Find<HorizontalScrollSnap>();
 		Assert.Equal(40, Find<EventSystem>().pixelDragThreshold);
 		Drag(1700, 40);
 		Assert.Equal("Stand", Text("LevelName"));
 		Drag(-300, 40);
 		Assert.Equal("Stand", Text("LevelName"));
+		Player.Move("swipe right");
+		Player.Move("wait 1");
+		Assert.Equal(Only(0, 7), Active(snap.playButtons));
 		Player.Move("swipe left");
 		Player.Move("wait 1");
 		Assert.Equal("Truck", Text("LevelName"));

@@ -122,6 +122,17 @@ public class PlayTests : GameTest
 	}
 
 	[Fact]
+	public void AFullStackLeavesTheNextScoopsWaiting()
+	{
+		Start();
+		for (int i = 0; i < 6; i++)
+			WaveManager.waveController.incomingScoops.Enqueue(i % 3);
+		int held = gc.currentScoop.Count + WaveManager.waveController.incomingScoops.Count;
+		Player.Move("wait 3");
+		Assert.Equal((5, held), (gc.currentScoop.Count, gc.currentScoop.Count + WaveManager.waveController.incomingScoops.Count));
+	}
+
+	[Fact]
 	public void Patience()
 	{
 		Start();

@@ -1,5 +1,4 @@
 using System.IO;
-using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using Xunit;
@@ -75,11 +74,20 @@ public class SaveTests : GameTest
 	}
 
 	[Fact]
-	public void ASaveOfAnotherTypeIsRefused()
+	public void ASaveOfAnotherTypeOrACutOffOneIsReplacedWithDefaults()
 	{
 		SaveManager saves = Launch();
-		using (FileStream file = File.Create(Path.Combine(dataPath, "gameData.dat")))
+		saves.gameSaveData.ChangeSaveData(_lastWeek: 2);
+		string path = Path.Combine(dataPath, "gameData.dat");
+		byte[] whole = File.ReadAllBytes(path);
+		using (FileStream file = File.Create(path))
 			new BinaryFormatter().Serialize(file, new System.Collections.Generic.List<string> { "not a save" });
-		Assert.Throws<SerializationException>(() => saves.LoadGameData());
+		saves.LoadGameData();
+		Assert.Equal(30, saves.gameSaveData.currentCurrency);
+
+		File.WriteAllBytes(path, whole[..(whole.Length / 2)]);
+		SaveData save = Launch().gameSaveData;
+		Assert.Equal((0, 9), (save.lastWeek, save.achievements.Length));
+		Assert.Equal(0, Launch().gameSaveData.lastWeek);
 	}
 }

@@ -109,7 +109,7 @@ namespace UnityEngine.UI.Extensions
                 }
             }
 
-            scrollRect.horizontalNormalizedPosition = (_startingScreen - 1) / ((float)(numScreens - 1));
+            scrollRect.horizontalNormalizedPosition = _startingScreen / ((float)(numScreens - 1));
 
             if (NextButton)
             {
@@ -337,23 +337,30 @@ namespace UnityEngine.UI.Extensions
 		/// </summary>
 		private void CheckForEnds()
 		{
-			if (currentScreen == 0)
+			// Both buttons are optional.
+			if (PrevButton)
 			{
-				PrevButton.GetComponent<Button>().interactable = false;
+				if (currentScreen == 0)
+				{
+					PrevButton.GetComponent<Button>().interactable = false;
+				}
+				else
+				{
+					if (!PrevButton.GetComponent<Button>().interactable)
+						PrevButton.GetComponent<Button>().interactable = true;
+				}
 			}
-			else
+			if (NextButton)
 			{
-				if (!PrevButton.GetComponent<Button>().interactable)
-					PrevButton.GetComponent<Button>().interactable = true;
-			}
-			if (currentScreen == (numScreens - 1))
-			{
-				NextButton.GetComponent<Button>().interactable = false;
-			}
-			else
-			{
-				if (!NextButton.GetComponent<Button>().interactable)
-					NextButton.GetComponent<Button>().interactable = true;
+				if (currentScreen == (numScreens - 1))
+				{
+					NextButton.GetComponent<Button>().interactable = false;
+				}
+				else
+				{
+					if (!NextButton.GetComponent<Button>().interactable)
+						NextButton.GetComponent<Button>().interactable = true;
+				}
 			}
 
 			EventManager.TriggerLevelSelectedChanged(new EventData(this.currentScreen));
@@ -462,6 +469,12 @@ namespace UnityEngine.UI.Extensions
 						else
 						{
 							PrevScreen();
+						}
+						// Past either end nothing moved, so the content snaps back to this screen.
+						if (!lerp)
+						{
+							lerp = true;
+							lerpTarget = _screenPositions[currentScreen];
 						}
 					}
 					else
