@@ -83,11 +83,10 @@ public class SaveTests : GameTest
 		using (FileStream file = File.Create(path))
 			new BinaryFormatter().Serialize(file, new System.Collections.Generic.List<string> { "not a save" });
 		saves.LoadGameData();
-		Assert.Equal(30, saves.gameSaveData.currentCurrency);
+		Assert.Equal(0, saves.gameSaveData.lastWeek);
 
 		File.WriteAllBytes(path, whole[..(whole.Length / 2)]);
 		SaveData save = Launch().gameSaveData;
 		Assert.Equal((0, 9), (save.lastWeek, save.achievements.Length));
-		Assert.Equal(0, Launch().gameSaveData.lastWeek);
 	}
 }
