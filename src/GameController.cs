@@ -364,12 +364,12 @@ public class GameController : MonoBehaviour {
 			platform = "ANDROID";
 		#endif
 
-		DeltaDNA.EventBuilder evt_2 = new DeltaDNA.EventBuilder()
+		DeltaDNA.EventBuilder levelUp = new DeltaDNA.EventBuilder()
 			.AddParam("platform", platform)
 			.AddParam("levelUpName", levelName + "unlocked")
 			.AddParam("thumbLivesUsed", thumbLives)
 			.AddParam("levelUpID", currentDay/5);
-		DeltaDNA.DDNA.Instance.RecordEvent("levelUp", evt_2);
+		DeltaDNA.DDNA.Instance.RecordEvent("levelUp", levelUp);
 		}
 	}
 
@@ -467,8 +467,7 @@ public class GameController : MonoBehaviour {
 		}
 
         AudioManager.instance.PlayAudioClip(SFXType.bell);
-        float _updatingScoopPrice = difficultyController.GetScoopPrice(currentDay);
-        EventManager.TriggerGameOver(new EventData ((int)moneyEarned, currentDay+1, _fvalue:_updatingScoopPrice));
+        EventManager.TriggerGameOver(new EventData ((int)moneyEarned, currentDay+1, _fvalue:difficultyController.GetScoopPrice(currentDay)));
 	}
 
     public void SwipeTowards(Direction _direction)
@@ -548,8 +547,8 @@ public class GameController : MonoBehaviour {
 
                 currentScoop.Peek().transform.GetChild(1).gameObject.SetActive(false);
 				yield return new WaitForSeconds (0.01f);
-                currentScoop.Peek().transform.rotation = Quaternion.Euler(ScoopPositions.instance.scoopEuler[5].value[0]);
-                currentScoop.Peek().transform.position = ScoopPositions.instance.scoopPosition[5].value[0];
+                currentScoop.Peek().transform.rotation = Quaternion.Euler(ScoopPositions.instance.scoopEuler[(int)Direction.stored].value[0]);
+                currentScoop.Peek().transform.position = ScoopPositions.instance.scoopPosition[(int)Direction.stored].value[0];
                 currentScoop.Peek().transform.GetChild(1).gameObject.SetActive(true);
                 storedScoop.Enqueue(currentScoop.Peek());
                 currentScoop.Dequeue();
@@ -715,13 +714,13 @@ public class GameController : MonoBehaviour {
         bool isRushScoop = false;
 
         while (soCurrent.Count>0 ) {
-			if (soCurrent.Peek() == 100) {
+			if (soCurrent.Peek() == (int)Flavor.rush) {
 				isRushScoop = true;
 			}
-			if (soCurrent.Peek() == 101) {
+			if (soCurrent.Peek() == (int)Flavor.trendy) {
 				isTrendyScoop = true;
 			}
-			if (soCurrent.Peek() == 102) {
+			if (soCurrent.Peek() == (int)Flavor.golden) {
 				isGoldenScoop = true;
 			}
 			if (soCurrent.Peek() != _soWave.Peek() && WaveManager.waveController.wave[(int)_direction].scoop.Count > 0) {
@@ -774,12 +773,12 @@ public class GameController : MonoBehaviour {
 			}
 			iTween.MoveTo(conePool[(int)_direction], iTween.Hash("position", ScoopPositions.instance.conePosOut[(int)_direction], "time", difficultyController.GetTimeToSlide(currentDay)));
 			coneParticles[(int)_direction].Play ();
-			coneParticles[(int)_direction].startColor = coneParticles[(int)_direction].startColor = new Color (205/255f, 166/255f, 0, 0.85f);
+			coneParticles[(int)_direction].startColor = new Color (205/255f, 166/255f, 0, 0.85f);
 			MatchComplete (_direction, scoopSpot [(int)_direction].scoop.Count, isRushScoop, isTrendyScoop, isGoldenScoop);
 			yield return new WaitForSeconds(difficultyController.GetTimeToSlide(currentDay));
 			yield return new WaitForSeconds(difficultyController.GetTimeToSlide(currentDay) * 0.5f);
-			MatchComplete2 (_direction);
-			coneParticles [(int)_direction].startColor = coneParticles [(int)_direction].startColor = new Color (1, 1, 1, 0.65f);
+			AfterMatchComplete (_direction);
+			coneParticles [(int)_direction].startColor = new Color (1, 1, 1, 0.65f);
 		} else {
 			coneReady[(int)_direction] = true;
 		}
@@ -870,7 +869,7 @@ public class GameController : MonoBehaviour {
 		}
 	}
 
-	public void MatchComplete2 (Direction _direction) {
+	public void AfterMatchComplete (Direction _direction) {
 		ResetScoopChildren (conePool[(int)_direction], _direction);
 		if (!coneReady [1] && !coneReady [2] && !coneReady [3] && !coneReady [4]) {
 			if(Application.loadedLevelName!="Scene_Tutorial"){
@@ -1039,10 +1038,7 @@ public class GameController : MonoBehaviour {
                 yield return new WaitForSeconds(difficultyController.GetTimeToSlide(currentDay));
 
 
-                Queue<int> waveQueue = WaveManager.waveController.wave[i].scoop;
-                Sprite spriteGet = conePool[i].GetComponent<Image>().sprite;
-
-                EventManager.TriggerNewOrderBubble(new EventData(i, _queue: waveQueue, _image: spriteGet));
+                EventManager.TriggerNewOrderBubble(new EventData(i, _queue: WaveManager.waveController.wave[i].scoop, _image: conePool[i].GetComponent<Image>().sprite));
 			}
 		}
 	}

@@ -98,28 +98,28 @@ public class LevelValues : MonoBehaviour {
     {
         // Days past the table reuse the last entry, and a negative index throws. The getters below
         // follow the same pattern.
-        if (_index < 35)
+        if (_index < dayValues.Length)
             return dayValues[_index].minQueue;
         else
             return dayValues[dayValues.Length - 1].minQueue;
     }
     public int GetMaxQueue (int _index)
     {
-        if (_index < 35)
+        if (_index < dayValues.Length)
             return dayValues[_index].maxQueue;
         else
             return dayValues[dayValues.Length - 1].maxQueue;
     }
     public int GetMaxFlavors (int _index)
     {
-        if (_index < 35)
+        if (_index < dayValues.Length)
             return dayValues[_index].maxFlavors;
         else
             return dayValues[dayValues.Length - 1].maxFlavors;
     }
     public int GetMaxScoop (int _index)
     {
-        if (_index < 35)
+        if (_index < dayValues.Length)
             return dayValues[_index].maxScoop;
         else
             return dayValues[dayValues.Length - 1].maxScoop;
@@ -136,7 +136,7 @@ public class LevelValues : MonoBehaviour {
     {
         // Returns the stored array itself, so changing its elements alters that day's power-ups
         // for every later call.
-        if (_index < 35)
+        if (_index < dayValues.Length)
             return dayValues[_index].powerUps;
         else
             return dayValues[dayValues.Length - 1].powerUps;

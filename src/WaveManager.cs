@@ -84,7 +84,7 @@ public class WaveManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Every scoop in a trend wave uses flavour 101.
+	/// Every scoop in a trend wave is a trendy one.
 	/// </summary>
 	public void CreateTrendWave(int _maxQueue, int _minQueue, int _maxScoop)
 	{
@@ -102,9 +102,8 @@ public class WaveManager : MonoBehaviour {
 
 		while (queueSize > 0) {
 			int randomIndex = freeIndex[Random.Range(0,freeIndex.Count)];
-			int randomFlavor = 101;
-			wave[randomIndex].scoop.Enqueue(randomFlavor);
-			incomingScoops.Enqueue(randomFlavor);
+			wave[randomIndex].scoop.Enqueue((int)Flavor.trendy);
+			incomingScoops.Enqueue((int)Flavor.trendy);
 			queueSize--;
 			if (wave[randomIndex].scoop.Count >= _maxScoop)
         		freeIndex.Remove(randomIndex);
@@ -157,6 +156,7 @@ public class WaveManager : MonoBehaviour {
 				break;
 			}
 			case 7:
+			{
 	            // One or two scoops, flavours 0 to 3, at most two per slot, in slots 2 to 4.
 	            queueSize = Random.Range(1, 3);
 	            List<int> freeIndex = new List<int>();
@@ -175,24 +175,27 @@ public class WaveManager : MonoBehaviour {
 	                    freeIndex.Remove(randomIndex);
 	            }
 				break;
+			}
 			default:
+			{
 	            queueSize = Random.Range(1, 3);
-	            List<int> freeIndex1 = new List<int>();
+	            List<int> freeIndex = new List<int>();
 				// In other steps, only slots 3 and 4 are used.
-				freeIndex1.Add(3);
-	            freeIndex1.Add(4);
+				freeIndex.Add(3);
+	            freeIndex.Add(4);
 	            while (queueSize > 0)
 	            {
-	                int randomIndex1 = freeIndex1[Random.Range(0, freeIndex1.Count)];
-					int randomFlavor1 = Random.Range(0, 4);
-	                wave[randomIndex1].scoop.Enqueue(randomFlavor1);
-					incomingScoops.Enqueue(randomFlavor1);
+	                int randomIndex = freeIndex[Random.Range(0, freeIndex.Count)];
+					int randomFlavor = Random.Range(0, 4);
+	                wave[randomIndex].scoop.Enqueue(randomFlavor);
+					incomingScoops.Enqueue(randomFlavor);
 	                queueSize--;
 
-	                if (wave[randomIndex1].scoop.Count >= 2)
-	                    freeIndex1.Remove(randomIndex1);
+	                if (wave[randomIndex].scoop.Count >= 2)
+	                    freeIndex.Remove(randomIndex);
 	            }
 				break;
+			}
 		}
 	}
 }
