@@ -280,7 +280,7 @@ public class GameMenu : GenericMenu
     {
         UpdateServed(data.value);
 
-        dayProgressFill.fillAmount = (float)data.value / (float)LevelValues.instance.GetScoopGoal(GameController.instance.currentDay);
+        dayProgressFill.fillAmount = (float)data.value / LevelValues.instance.GetScoopGoal(GameController.instance.currentDay);
 
         if (dayProgressFill.fillAmount == 0)
         {
@@ -439,9 +439,7 @@ public class GameMenu : GenericMenu
         currentState = GameMenuState.Over;
         gameOverStart(data.value, data.valuetwo);
 
-        int randomNumber1 = Random.Range(0, 100);
-
-        if (randomNumber1 < 33)
+        if (Random.Range(0, 100) < 33)
         {
             currentBubbleMode = BubbleMode.Share;
         }
@@ -1516,11 +1514,11 @@ public class GameMenu : GenericMenu
 
         if (SaveManager.instance.gameSaveData.noAds || SaveManager.instance.forceNoAds)
         {
-            mascotPos = new Vector3(-10, -520 + 13, 0) - new Vector3(0, 55, 0);
+            mascotPos = gameOverMascotGroupPosition - new Vector3(0, 55, 0);
         }
         else
         {
-            mascotPos = new Vector3(-10, -520 + 13, 0) + new Vector3(0, 40, 0);
+            mascotPos = gameOverMascotGroupPosition + new Vector3(0, 40, 0);
 
         }
         //slide mascot doen

@@ -92,8 +92,7 @@ public class GenericMenu : MonoBehaviour
     /// </summary>
     private void onPurchaseSucceededEvent(OnePF.Purchase _purchase){
 		if(_purchase.Sku == "gelato_noads"){
-            string iapSku = _purchase.Sku;
-            this.NoAdsComplete(false, iapSku, string.Empty, _purchase.OrderId);
+            this.NoAdsComplete(false, _purchase.Sku, string.Empty, _purchase.OrderId);
         }
     }
 
@@ -196,9 +195,8 @@ public class GenericMenu : MonoBehaviour
         Debug.Log("SHARE");
         GameObject.Find("ManagerObject").GetComponent<Sharing>().ShareButton();
 
-        DeltaDNA.EventBuilder eventBuilder = new DeltaDNA.EventBuilder();
         // The replay flag and days-in-game come from the save and PlayerPrefs at share time.
-        DeltaDNA.EventBuilder eventParams = eventBuilder.AddParam("afAttrMediaSource", AnalyticsManager.instance.afAttrMediaSource)
+        DeltaDNA.EventBuilder eventParams = new DeltaDNA.EventBuilder().AddParam("afAttrMediaSource", AnalyticsManager.instance.afAttrMediaSource)
             .AddParam("afAttrCampaign", AnalyticsManager.instance.afAttrCampaign)
             .AddParam("isReplay", SaveManager.instance.scoopSelectRestart)
             .AddParam("thumbUserDaysInGame", PlayerPrefs.GetInt("DaysSinceStart"))
@@ -210,16 +208,14 @@ public class GenericMenu : MonoBehaviour
     {
         Application.OpenURL("market://details?id=com.ixrizo.gelato");
 
-        DeltaDNA.EventBuilder eventBuilder = new DeltaDNA.EventBuilder();
-        DeltaDNA.EventBuilder eventParams = eventBuilder.AddParam("afAttrMediaSource", AnalyticsManager.instance.afAttrMediaSource)
+        DeltaDNA.EventBuilder eventParams = new DeltaDNA.EventBuilder().AddParam("afAttrMediaSource", AnalyticsManager.instance.afAttrMediaSource)
             .AddParam("afAttrCampaign", AnalyticsManager.instance.afAttrCampaign);
         DeltaDNA.DDNA.Instance.RecordEvent("rateUs", eventParams);
     }
 
     public void NoAdsButton()
     {
-        DeltaDNA.EventBuilder eventBuilder = new DeltaDNA.EventBuilder();
-        DeltaDNA.EventBuilder eventParams = eventBuilder.AddParam("transactionType", "PURCHASE")
+        DeltaDNA.EventBuilder eventParams = new DeltaDNA.EventBuilder().AddParam("transactionType", "PURCHASE")
             .AddParam("transactionName", "NoAds")
             .AddParam("thumbUserDaysInGame", PlayerPrefs.GetInt("DaysSinceStart"))
             .AddParam("thumbAdvID", AnalyticsManager.instance.thumbAdvID)
@@ -248,8 +244,7 @@ public class GenericMenu : MonoBehaviour
         // revenue is a fixed 199 in USD minor units, not the price the store charged.
         if(!_restore)
         {
-            DeltaDNA.EventBuilder eventBuilder = new DeltaDNA.EventBuilder();
-            DeltaDNA.EventBuilder eventParams = eventBuilder.AddParam("transactionName", "Remove Ads")
+            DeltaDNA.EventBuilder eventParams = new DeltaDNA.EventBuilder().AddParam("transactionName", "Remove Ads")
                 .AddParam("productID", _productID)
                 .AddParam("transactionServer", "GOOGLE")
                 .AddParam("transactionType", "PURCHASE")

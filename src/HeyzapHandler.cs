@@ -116,9 +116,8 @@ public class HeyzapHandler : MonoBehaviour
 		HZInterstitialAd.AdDisplayListener interstitialListener = (adState, adTag) => {
 			if (adState.Equals("show"))
 			{
-				EventBuilder eventBuilder = new EventBuilder();
-				EventBuilder eventBuilder2 = eventBuilder.AddParam("afAttrMediaSource",AnalyticsManager.instance.afAttrMediaSource).AddParam("afAttrCampaign",AnalyticsManager.instance.afAttrCampaign).AddParam("thumbUserDaysInGame",PlayerPrefs.GetInt("DaysSinceStart")).AddParam("thumbAdvID",AnalyticsManager.instance.thumbAdvID).AddParam("adNetwork",previousShownNetwork);
-				DDNA.Instance.RecordEvent("interstitialAdShown", eventBuilder2);
+				EventBuilder interstitialAdShown = new EventBuilder().AddParam("afAttrMediaSource",AnalyticsManager.instance.afAttrMediaSource).AddParam("afAttrCampaign",AnalyticsManager.instance.afAttrCampaign).AddParam("thumbUserDaysInGame",PlayerPrefs.GetInt("DaysSinceStart")).AddParam("thumbAdvID",AnalyticsManager.instance.thumbAdvID).AddParam("adNetwork",previousShownNetwork);
+				DDNA.Instance.RecordEvent("interstitialAdShown", interstitialAdShown);
 
 				interstitialShowing = true;
 
@@ -141,9 +140,8 @@ public class HeyzapHandler : MonoBehaviour
 			}
 			if (adState.Equals("click"))
 			{
-				EventBuilder eventBuilder = new EventBuilder();
-				EventBuilder eventBuilder2 = eventBuilder.AddParam("afAttrMediaSource",AnalyticsManager.instance.afAttrMediaSource).AddParam("afAttrCampaign",AnalyticsManager.instance.afAttrCampaign).AddParam("thumbUserDaysInGame",PlayerPrefs.GetInt("DaysSinceStart")).AddParam("thumbAdvID",AnalyticsManager.instance.thumbAdvID).AddParam("adNetwork",previousShownNetwork);
-				DDNA.Instance.RecordEvent("interstitialAdClicked", eventBuilder2);
+				EventBuilder interstitialAdClicked = new EventBuilder().AddParam("afAttrMediaSource",AnalyticsManager.instance.afAttrMediaSource).AddParam("afAttrCampaign",AnalyticsManager.instance.afAttrCampaign).AddParam("thumbUserDaysInGame",PlayerPrefs.GetInt("DaysSinceStart")).AddParam("thumbAdvID",AnalyticsManager.instance.thumbAdvID).AddParam("adNetwork",previousShownNetwork);
+				DDNA.Instance.RecordEvent("interstitialAdClicked", interstitialAdClicked);
 
 
 			}
@@ -206,8 +204,7 @@ public class HeyzapHandler : MonoBehaviour
 			};
 		}
 
-        HZIncentivizedAd.AdDisplayListener listener = incentivizedListener;
-		HZIncentivizedAd.SetDisplayListener(listener);
+		HZIncentivizedAd.SetDisplayListener(incentivizedListener);
 
 		//callback for Banner ads, this is required for separate ad money reporting
 		HZBannerAd.AdDisplayListener bannerListener = (adState, adTag) => {
