@@ -34,7 +34,7 @@ public class BelvovelSplash : MonoBehaviour
 		if (backgroundCounter < backgrounds.Length) {
 			backgroundTimer += Time.deltaTime;
 			if (backgroundTimer >= 0.03f && backgroundCounter < backgrounds.Length) {
-				AnimateObject2 (backgrounds [backgroundCounter], 1.1f, 0.015f);
+				PunchObject (backgrounds [backgroundCounter], 1.1f, 0.015f);
 				backgroundCounter++;
 				// Reset rather than subtracted, so a slow frame still reveals only one object.
 				backgroundTimer = 0;
@@ -46,13 +46,13 @@ public class BelvovelSplash : MonoBehaviour
 
 			// Being active marks the title as done, so it animates only once.
 			if (!title.activeInHierarchy) {
-				AnimateObject2 (title, 1.4f, 0.3f);
+				PunchObject (title, 1.4f, 0.3f);
 				AudioManager.instance.PlayAudioClip (SFXType.splat, 1f);
 			}
 
 			if (dropletCounter < droplets.Length) {
 				if (dropletTimer >= 0.05f) {
-					AnimateObject (droplets [dropletCounter], 0.7f, 0.1f);
+					ShakeObject (droplets [dropletCounter], 0.7f, 0.1f);
 					dropletCounter++;
 					dropletTimer = 0;
 					AudioManager.instance.PlayAudioClip (SFXType.splat, 1f);
@@ -63,7 +63,7 @@ public class BelvovelSplash : MonoBehaviour
 				// Activating it marks this step done. The fade timer counts from the last droplet.
 				fullDroplet.SetActive (true);
 				iTween.PunchScale (fullDroplet, Vector3.one * 0.4f, 0.3f);
-				AnimateObject2 (tagLine, 0.4f, 0.3f);
+				PunchObject (tagLine, 0.4f, 0.3f);
 				AudioManager.instance.PlayAudioClip (SFXType.woo, 1f);
 
 			}else if(dropletTimer >= 1f && fadeImage.canvasRenderer.GetAlpha() == 0){
@@ -79,12 +79,12 @@ public class BelvovelSplash : MonoBehaviour
 
 	}
 
-	public void AnimateObject(GameObject _obj, float _amount, float _speed){
+	public void ShakeObject(GameObject _obj, float _amount, float _speed){
 		_obj.SetActive (true);
 		iTween.ShakeScale (_obj, Vector3.one * _amount, _speed);
 	}
 
-	public void AnimateObject2(GameObject _obj, float _amount, float _speed){
+	public void PunchObject(GameObject _obj, float _amount, float _speed){
 		_obj.SetActive (true);
 		iTween.PunchScale (_obj, Vector3.one * _amount, _speed);
 	}

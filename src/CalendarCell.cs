@@ -26,13 +26,13 @@ public class CalendarCell : MonoBehaviour {
 
         dayNumber.text = (index + 1).ToString();
 
-        // Odd indexes take the alternate colour.
         if (index % 5 == 0)
         {
             shop.SetActive(true);
             shopImage.sprite = shopSprites[(index/5) % shopSprites.Length];
         }
 
+        // Odd indexes take the alternate colour.
         if(_index % 2 == 1)
         {
             cellColor.color = altCellColor;

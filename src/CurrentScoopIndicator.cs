@@ -11,15 +11,15 @@ public class CurrentScoopIndicator : MonoBehaviour
 	public Vector3 largeSize;
 	Vector3 targetSize;
 	bool growing;
-	float randomFloat;
+	float randomFactor;
 
 	// Use this for initialization
 	void Start()
 	{
 		// A factor of 0.8 to 1.2; for example 1.1 turns a largeSize of (1,1,1) into a target of
 		// (1.1,1.1,1.1).
-		randomFloat = Random.Range(0.8f,1.2f);
-		targetSize = new Vector3(largeSize.x * randomFloat,largeSize.y * randomFloat,largeSize.z * randomFloat);
+		randomFactor = Random.Range(0.8f,1.2f);
+		targetSize = new Vector3(largeSize.x * randomFactor,largeSize.y * randomFactor,largeSize.z * randomFactor);
 		growing = true;
 
 		if(GameController.instance != null)
@@ -41,14 +41,14 @@ public class CurrentScoopIndicator : MonoBehaviour
 
 		if (growing)
 		{
-			Vector3 wow = transform.localScale - targetSize;
+			Vector3 difference = transform.localScale - targetSize;
 
 
 			// The target counts as reached within 1% of the current scale, since easing only
 			// approaches the target and may never match it exactly.
-			if (wow.sqrMagnitude <= (transform.localScale * 0.01f).sqrMagnitude)
+			if (difference.sqrMagnitude <= (transform.localScale * 0.01f).sqrMagnitude)
 			{
-				targetSize = new Vector3(smallSize.x * randomFloat,smallSize.y * randomFloat,smallSize.z * randomFloat);
+				targetSize = new Vector3(smallSize.x * randomFactor,smallSize.y * randomFactor,smallSize.z * randomFactor);
 				growing = false;
 
 				if(GameController.instance != null)
@@ -63,12 +63,12 @@ public class CurrentScoopIndicator : MonoBehaviour
 		}
 		else
 		{
-			Vector3 wow = transform.localScale - targetSize;
+			Vector3 difference = transform.localScale - targetSize;
 
 
-			if (wow.sqrMagnitude <= (transform.localScale * 0.01f).sqrMagnitude)
+			if (difference.sqrMagnitude <= (transform.localScale * 0.01f).sqrMagnitude)
 			{
-				targetSize = new Vector3(largeSize.x * randomFloat,largeSize.y * randomFloat,largeSize.z * randomFloat);
+				targetSize = new Vector3(largeSize.x * randomFactor,largeSize.y * randomFactor,largeSize.z * randomFactor);
 				growing = true;
 			}
 		}

@@ -76,11 +76,9 @@ public class Sharing : MonoBehaviour
 			tempRemove = false;
 		}
 			
-		string destination = null;
-
 		// The name has one-second resolution, so two shares within the same second write to the
 		// same file.
-		destination = Path.Combine (Application.persistentDataPath, DateTime.Now.ToString("yyyy-MM-dd-HHmmss") + ".png");
+		string destination = Path.Combine (Application.persistentDataPath, DateTime.Now.ToString("yyyy-MM-dd-HHmmss") + ".png");
 		byte[] dataToSave = screenTexture.EncodeToPNG();
 		Destroy(screenTexture);
 

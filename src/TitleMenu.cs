@@ -55,11 +55,9 @@ public class TitleMenu : GenericMenu {
 		}
 		StoreManager.instance.InitializeOpenIAB();
 		EventManager.TriggerEnterTitleMenu(new EventData(0, 0, 0, 0f, 0f, "title"));
-		int week = 0;
-
 		// Integer division truncates toward zero. For example, days 1 to 5 give week 1, days 6 to
 		// 10 give week 2, and day 0 gives (-1/5)+1 = 1.
-		week = ((SaveManager.instance.gameSaveData.furthestDay-1) / 5) + 1;
+		int week = ((SaveManager.instance.gameSaveData.furthestDay-1) / 5) + 1;
 
 		if(week > 0) {
 			if(week > 7) {

@@ -47,7 +47,7 @@ namespace UnityEngine.UI.Extensions
 		ScrollRect scrollRect;
 		Vector3 startDragPosition = new Vector3();
 
-		Vector3 playButtStartPos = new Vector3(0f, -250f, 0f);
+		Vector3 playButtonStartPos = new Vector3(0f, -250f, 0f);
 		Vector3 playButtonEndPos = new Vector3(0f, 1200f, 0f);
 
 		Vector3 lerpTarget;
@@ -316,14 +316,14 @@ namespace UnityEngine.UI.Extensions
 		/// </summary>
 		private int GetIndexFromClosest(Vector3 currentPos)
 		{
-			float maximumDistance = Mathf.Infinity;
+			float closestDistance = Mathf.Infinity;
 			int indexClosest = 0;
 			for (int i = 0; i < _screenPositions.Count; i++)
 			{
 				float distanceFromCurrentPos = Vector3.Distance(currentPos, _screenPositions[i]);
-				if (distanceFromCurrentPos < maximumDistance)
+				if (distanceFromCurrentPos < closestDistance)
 				{
-					maximumDistance = distanceFromCurrentPos;
+					closestDistance = distanceFromCurrentPos;
 					indexClosest = i;
 				}
 			}
@@ -368,7 +368,7 @@ namespace UnityEngine.UI.Extensions
 			for (int i = 0; i < playButtons.Length; i++)
 			{
 				playButtons[i].SetActive(false);
-				playButtons[i].transform.localPosition = playButtStartPos;
+				playButtons[i].transform.localPosition = playButtonStartPos;
 			}
 		}
 
@@ -501,8 +501,8 @@ namespace UnityEngine.UI.Extensions
 			{
 				playButtons[i].SetActive(false);
 
-				if(playButtons[i].transform.localPosition != playButtStartPos)
-				{ playButtons[i].transform.localPosition = playButtStartPos; }
+				if(playButtons[i].transform.localPosition != playButtonStartPos)
+				{ playButtons[i].transform.localPosition = playButtonStartPos; }
 			}
 		}
 
@@ -532,8 +532,8 @@ namespace UnityEngine.UI.Extensions
 
 				// Resetting here keeps an interrupted pop-in from leaving the next MoveFrom
 				// offset.
-				if(playButtons[i].transform.localPosition != playButtStartPos)
-				{ playButtons[i].transform.localPosition = playButtStartPos; }
+				if(playButtons[i].transform.localPosition != playButtonStartPos)
+				{ playButtons[i].transform.localPosition = playButtonStartPos; }
 			}
 
 			if(index > levelsUnlocked)
